@@ -1371,9 +1371,9 @@ RunForm.FocusBothUs();
       if ( openFileDialogConfig.ShowDialog() == DialogResult.OK ) 
       {
         path = openFileDialogConfig.FileName.ToString(); // Full file name
-        // Splits the full name at the last backslash into folder and short name. For example,
-        // C:\A\B\n.XMC gives C:\A\B and n.XMC.
-        int i = path.LastIndexOf("\\");
+        // Splits the full name at the last backslash (or slash, on Linux) into folder and short
+        // name. For example, C:\A\B\n.XMC gives C:\A\B and n.XMC.
+        int i = path.LastIndexOfAny(new char[] {'\\', '/'});
         Common.selectPath = path.Substring(0, i);
         Common.selectFile = path.Substring(i+1);         // Short file name
         System.IO.Directory.SetCurrentDirectory(Common.selectPath);

@@ -1448,5 +1448,257 @@ namespace MyNamespace
         {
             MultiID.MuWriteErr("This is not a rotation matrix");
         }
+
+        // AddM
+        public static void AddM(MultiM x, MultiM y, MultiM z)
+        {
+            // Two scalars, or two matrices of the same shape added element by element. There is
+            // no broadcasting of a scalar over a matrix. Each sum is made at fMC words and then
+            // stored, so z's elements may be x's or y's.
+            if (x.Rs == 0 && y.Rs == 0)
+            {
+                Calc.SetToNM((MultiF)x + (MultiF)y, z);
+                return;
+            }
+
+            if (x.Rs != y.Rs || x.Cs != y.Cs)
+            {
+                ErrIncompatible(); return;
+            }
+
+            Shape(z, x.Rs, x.Cs);
+            for (int r = 0; r < x.Rs; r++)
+                for (int c = 0; c < x.Cs; c++)
+                    XPCalLst.SetToNM(x.E[r, c] + y.E[r, c], z.E[r, c]);
+        }
+
+        // MulM
+        public static void MulM(MultiM x, MultiM y, MultiM z)
+        {
+            int r, c, k;
+
+            if (x.Rs == 0 && y.Rs == 0)
+            {
+                Calc.SetToNM((MultiF)x * (MultiF)y, z);
+                return;
+            }
+
+            if (x.Rs != 0 && y.Rs != 0 && x.Cs != y.Rs)
+            {
+                ErrIncompatible(); return;
+            }
+
+            // The product is built in e and put into z only at the end, as z may be x or y.
+            // A scalar times a matrix scales every element.
+            int rs = (x.Rs == 0) ? y.Rs : x.Rs;
+            int cs = (y.Rs == 0) ? x.Cs : y.Cs;
+            MultiF[,] e = new MultiF[rs, cs];
+            MultiF t = new MultiF(Calc.fMC);
+
+            for (r = 0; r < rs; r++)
+            {
+                for (c = 0; c < cs; c++)
+                {
+                    e[r, c] = new MultiF(Calc.fMC);
+                    if (x.Rs == 0)
+                        MultiFD.MulF(x, y.E[r, c], e[r, c]);
+                    else if (y.Rs == 0)
+                        MultiFD.MulF(x.E[r, c], y, e[r, c]);
+                    else
+                        for (k = 0; k < x.Cs; k++)
+                        {
+                            MultiFD.MulF(x.E[r, k], y.E[k, c], t);
+                            MultiFD.RAddF(t, e[r, c]);
+                        }
+                }
+
+                MultiID.MuInterrupt();
+                if (MultiID.muAbort)
+                    return;
+            }
+
+            MultiFD.ClearF(z);
+            z.E = e; z.Rs = rs; z.Cs = cs;
+        }
+
+        // InvM
+        public static void InvM(MultiM x, MultiM z)
+        {
+            // z = x^-1 from the LU factors of a copy of x, one unit column at a time. A singular
+            // x is reported and gives a zero matrix.
+            if (x.Rs == 0)
+            {
+                Calc.SetToNM(MultiFD.fOne / (MultiF)x, z);
+                return;
+            }
+
+            if (x.Rs != x.Cs)
+            {
+                ErrNotSquare(); return;
+            }
+
+            int n = x.Rs;
+            MultiM a = new MultiM(Calc.fMC, n, n);
+            a &= x;
+            int[] index = new int[n];
+            MultiF d = new MultiF();
+            bool err;
+            MultiF[,] e = new MultiF[n, n];
+
+            LUdecomp(a, index, d, out err);
+            if (err) ErrSingular();
+            for (int j = 0; j < n; j++)
+            {
+                MultiM b = new MultiM(Calc.fMC, n, 1);
+                if (!err)
+                {
+                    MultiFD.SetTo1F(1, b.E[j, 0]);
+                    LUbackSub(a, index, b);
+                }
+                for (int i = 0; i < n; i++)
+                    e[i, j] = b.E[i, 0];
+            }
+
+            MultiFD.ClearF(z);
+            z.E = e; z.Rs = n; z.Cs = n;
+        }
+
+        // Diagonal
+        public static MultiM Diagonal(MultiM x)
+        {
+            // A row or column vector of n elements gives the n x n matrix with them on its
+            // diagonal. Any other matrix keeps its shape and its diagonal, the rest set to 0.
+            if (x.Rs == 0)
+            {
+                ErrNotMatrix(); return mZero;
+            }
+
+            MultiM z;
+            int i;
+            if (x.Rs == 1 || x.Cs == 1)
+            {
+                int n = Math.Max(x.Rs, x.Cs);
+                z = new MultiM(Calc.fMC, n, n);
+                for (i = 0; i < n; i++)
+                    XPCalLst.SetToNM((x.Rs == 1) ? x.E[0, i] : x.E[i, 0], z.E[i, i]);
+            }
+            else
+            {
+                z = new MultiM(Calc.fMC, x.Rs, x.Cs);
+                for (i = 0; i < Math.Min(x.Rs, x.Cs); i++)
+                    XPCalLst.SetToNM(x.E[i, i], z.E[i, i]);
+            }
+
+            return z;
+        }
+
+        // LUdecomp
+        public static void LUdecomp(MultiM a, int[] index, MultiF d, out bool err)
+        {
+            // Gaussian elimination with partial pivoting, in place: a becomes L (unit diagonal
+            // not stored) below the diagonal and U on and above it, for the rows in pivot order.
+            // index[k] is the row swapped with row k at step k, d is +1 or -1 for the parity of
+            // the swaps, and err tells of a zero pivot (a singular matrix). Nothing is reported.
+            // As in RREF, an update that vanishes against the old value at fMC - fGuard words is
+            // set to exactly 0, so a singular matrix meets an exact zero pivot.
+            int n = a.Rs, i, j, k, p;
+            MultiF l = new MultiF(Calc.fMC);
+            MultiF delta = new MultiF(Calc.fMC - MultiFD.fGuard);
+            MultiF delta2 = new MultiF(Calc.fMC - MultiFD.fGuard);
+            MultiF s;
+
+            err = false;
+            MultiFD.SetTo1F(1, d);
+            for (k = 0; k < n; k++)
+            {
+                p = k;
+                for (i = k + 1; i < n; i++)
+                    if (XMCalLst.Abs(a.E[i, k]) > XMCalLst.Abs(a.E[p, k]))
+                        p = i;
+                index[k] = p;
+                if (p != k)
+                {
+                    for (j = 0; j < n; j++)
+                    {
+                        s = a.E[k, j]; a.E[k, j] = a.E[p, j]; a.E[p, j] = s;
+                    }
+                    MultiFD.ChSF(d);
+                }
+                if (MultiFD.ZTestF(a.E[k, k]))
+                {
+                    err = true;
+                    continue;
+                }
+                for (i = k + 1; i < n; i++)
+                {
+                    MultiFD.DivF(a.E[i, k], a.E[k, k], l);
+                    XPCalLst.SetToNM(l, a.E[i, k]);
+                    if (MultiFD.ZTestF(l))
+                        continue;
+                    for (j = k + 1; j < n; j++)
+                    {
+                        delta &= a.E[i, j];
+                        XPCalLst.SetToNM(a.E[i, j] - l * a.E[k, j], a.E[i, j]);
+                        delta2 &= delta - a.E[i, j];
+                        if (delta2 == delta)
+                            XPCalLst.SetToNM(MultiFD.fZero, a.E[i, j]);
+                    }
+                }
+                MultiID.MuInterrupt();
+                if (MultiID.muAbort)
+                    return;
+            }
+        }
+
+        // LUbackSub
+        public static void LUbackSub(MultiM a, int[] index, MultiM b)
+        {
+            // Solves A x = b from LUdecomp's factors: the row swaps are replayed on b, then
+            // forward substitution with L and back substitution with U. b is overwritten with x.
+            int n = a.Rs, i, j;
+            MultiF s = new MultiF(Calc.fMC), t = new MultiF(Calc.fMC);
+            MultiF w;
+
+            for (i = 0; i < n; i++)
+                if (index[i] != i)
+                {
+                    w = b.E[i, 0]; b.E[i, 0] = b.E[index[i], 0]; b.E[index[i], 0] = w;
+                }
+            for (i = 0; i < n; i++)
+            {
+                MultiFD.SetToF(b.E[i, 0], s);
+                for (j = 0; j < i; j++)
+                {
+                    MultiFD.MulF(a.E[i, j], b.E[j, 0], t);
+                    MultiFD.RSubF(t, s);
+                }
+                XPCalLst.SetToNM(s, b.E[i, 0]);
+            }
+            for (i = n - 1; i >= 0; i--)
+            {
+                MultiFD.SetToF(b.E[i, 0], s);
+                for (j = i + 1; j < n; j++)
+                {
+                    MultiFD.MulF(a.E[i, j], b.E[j, 0], t);
+                    MultiFD.RSubF(t, s);
+                }
+                MultiFD.DivF(s, a.E[i, i], t);
+                XPCalLst.SetToNM(t, b.E[i, 0]);
+            }
+        }
+
+        // Shape
+        static void Shape(MultiM z, int rs, int cs)
+        {
+            // Gives z new zero elements of fMC words when it is not already rs x cs.
+            if (z.Rs == rs && z.Cs == cs)
+                return;
+
+            z.E = new MultiF[rs, cs];
+            z.Rs = rs; z.Cs = cs;
+            for (int r = 0; r < rs; r++)
+                for (int c = 0; c < cs; c++)
+                    z.E[r, c] = new MultiF(Calc.fMC);
+        }
     }
 }

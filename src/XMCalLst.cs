@@ -5865,6 +5865,492 @@ public partial class XMCalLst
 		Common.LDelete(zI2);
 		Common.LDelete(xI2);
   }
+
+	/// <summary>
+	/// Singular value decomposition by one-sided Jacobi rotations (Hestenes). On entry u holds the
+	/// m x n matrix with m >= n, w is 1 x n and v is n x n. On exit u holds U (orthonormal columns),
+	/// w.E[0,j] the singular values in ascending order and v holds V (not transposed), so that
+	/// A = U diag(w) V^T. Works at the current fMC; the callers have already expanded it.
+	/// </summary>
+	public static void SVD(MultiM u, MultiM w, MultiM v)
+	{
+		int m = u.Rs;
+		int n = u.Cs;
+		int i, j, k;
+		MultiF alpha = new MultiF(Calc.fMC);
+		MultiF beta = new MultiF(Calc.fMC);
+		MultiF gamma = new MultiF(Calc.fMC);
+		MultiF zeta, t, c, s, t1;
+		// v starts as the identity and collects the same column rotations as u, so A V = U W.
+		for (i = 0; i < n; i++)
+			for (j = 0; j < n; j++)
+				XPCalLst.SetToNM(i == j ? MultiFD.fOne : MultiFD.fZero, v.E[i, j]);
+		// A pair of columns counts as orthogonal when gamma² <= eps2·alpha·beta, with eps2 =
+		// baseM^-2(fMC-2): two words above the round-off of the sums, so noise cannot keep a
+		// sweep going. Example: fMC 11 gives eps2 = baseM^-18.
+		MultiF eps2 = new MultiF(1);
+		eps2.V[0] = 1;
+		eps2.C = -2 * (Calc.fMC - 2);
+		// A column whose norm² is at most eps2 times the squared Frobenius norm holds only
+		// round-off, as the surplus columns of a rank-deficient matrix end up. Rotating such
+		// columns never settles, so each sweep first sets them to exact zero.
+		MultiF small = new MultiF(Calc.fMC);
+		for (i = 0; i < m; i++)
+			for (j = 0; j < n; j++)
+				MultiFD.RAddF(u.E[i, j] * u.E[i, j], small);
+		small &= eps2 * small;
+		bool rotated = true;
+		for (int sweep = 0; rotated; sweep++)
+		{
+			if (sweep == 100)
+			{
+				MultiID.MuWriteErr("SVD: no convergence in 100 sweeps");
+				return;
+			}
+			rotated = false;
+			for (j = 0; j < n; j++)
+			{
+				MultiFD.ClearF(alpha);
+				for (i = 0; i < m; i++)
+					MultiFD.RAddF(u.E[i, j] * u.E[i, j], alpha);
+				if (alpha != MultiFD.fZero && alpha <= small)
+					for (i = 0; i < m; i++)
+						XPCalLst.SetToNM(MultiFD.fZero, u.E[i, j]);
+			}
+			for (j = 0; j < n - 1; j++)
+				for (k = j + 1; k < n; k++)
+				{
+					MultiID.MuInterrupt();
+					if (MultiID.muAbort) return;
+					MultiFD.ClearF(alpha);
+					MultiFD.ClearF(beta);
+					MultiFD.ClearF(gamma);
+					for (i = 0; i < m; i++)
+					{
+						MultiFD.RAddF(u.E[i, j] * u.E[i, j], alpha);
+						MultiFD.RAddF(u.E[i, k] * u.E[i, k], beta);
+						MultiFD.RAddF(u.E[i, j] * u.E[i, k], gamma);
+					}
+					// A zero column gives gamma exactly 0, so it is never rotated.
+					if (gamma == MultiFD.fZero || gamma * gamma <= eps2 * alpha * beta) continue;
+					rotated = true;
+					// The rotation that makes columns j and k orthogonal: zeta = (beta -
+					// alpha)/(2 gamma), t = sign(zeta)/(|zeta| + sqrt(1 + zeta²)), c = 1/sqrt(1 +
+					// t²), s = c·t.
+					zeta = (beta - alpha) / (gamma + gamma);
+					t = Sign(MultiFD.fOne, zeta) / (Abs(zeta) + Pythag(MultiFD.fOne, zeta));
+					c = MultiFD.fOne / Pythag(MultiFD.fOne, t);
+					s = c * t;
+					for (i = 0; i < m; i++)
+					{
+						t1 = c * u.E[i, j] - s * u.E[i, k];
+						u.E[i, k] = s * u.E[i, j] + c * u.E[i, k];
+						u.E[i, j] = t1;
+					}
+					for (i = 0; i < n; i++)
+					{
+						t1 = c * v.E[i, j] - s * v.E[i, k];
+						v.E[i, k] = s * v.E[i, j] + c * v.E[i, k];
+						v.E[i, j] = t1;
+					}
+				}
+		}
+		// The singular values are the column norms. A value below smax·baseM^-(fMC-fGuard) is
+		// noise at the caller's precision and becomes exactly 0 with a zero column in u, so that
+		// SolveH finds its nullspace vectors by an exact test.
+		MultiF smax = new MultiF(Calc.fMC);
+		for (j = 0; j < n; j++)
+		{
+			MultiFD.ClearF(alpha);
+			for (i = 0; i < m; i++)
+				MultiFD.RAddF(u.E[i, j] * u.E[i, j], alpha);
+			MultiFD.SqRootF(alpha, alpha);
+			XPCalLst.SetToNM(alpha, w.E[0, j]);
+			if (alpha > smax) smax &= alpha;
+		}
+		MultiF tiny = new MultiF(Calc.fMC);
+		tiny.V[0] = 1;
+		tiny.C = -(Calc.fMC - MultiFD.fGuard);
+		tiny &= smax * tiny;
+		for (j = 0; j < n; j++)
+		{
+			if (w.E[0, j] <= tiny)
+			{
+				XPCalLst.SetToNM(MultiFD.fZero, w.E[0, j]);
+				for (i = 0; i < m; i++)
+					XPCalLst.SetToNM(MultiFD.fZero, u.E[i, j]);
+			}
+			else for (i = 0; i < m; i++)
+				u.E[i, j] = u.E[i, j] / w.E[0, j];
+		}
+		SortUWV(u, w, v);
+	}
+
+	/// <summary>
+	/// Sorts x.E[left..right, col] ascending (0-based, inclusive bounds). swapped is set only when
+	/// the column really changes.
+	/// </summary>
+	public static void QuickSortC(MultiM x, int left, int right, int col)
+	{
+		MultiF[] a = new MultiF[right - left + 1];
+		for (int i = left; i <= right; i++)
+			a[i - left] = x.E[i, col];
+		QuickSortA(a, 0, right - left);
+		// Elements are moved by reference. Equal values trading places do not count as a swap.
+		for (int i = left; i <= right; i++)
+		{
+			if (a[i - left] != x.E[i, col]) swapped = true;
+			x.E[i, col] = a[i - left];
+		}
+	}
+
+	/// <summary>
+	/// Sorts x.E[row, left..right] ascending (0-based, inclusive bounds). swapped is set only when
+	/// the row really changes.
+	/// </summary>
+	public static void QuickSortR(MultiM x, int left, int right, int row)
+	{
+		MultiF[] a = new MultiF[right - left + 1];
+		for (int i = left; i <= right; i++)
+			a[i - left] = x.E[row, i];
+		QuickSortA(a, 0, right - left);
+		for (int i = left; i <= right; i++)
+		{
+			if (a[i - left] != x.E[row, i]) swapped = true;
+			x.E[row, i] = a[i - left];
+		}
+	}
+
+	// Quicksort of a[left..right] ascending, partitioned around the middle value. It recurses on
+	// the smaller part and loops on the larger one, so the stack stays O(log n).
+	static void QuickSortA(MultiF[] a, int left, int right)
+	{
+		while (left < right)
+		{
+			MultiF p = a[(left + right) / 2];
+			int i = left;
+			int j = right;
+			while (i <= j)
+			{
+				while (a[i] < p) i++;
+				while (a[j] > p) j--;
+				if (i <= j)
+				{
+					SwapC(ref a[i], ref a[j]);
+					i++;
+					j--;
+				}
+			}
+			if (j - left < right - i)
+			{
+				QuickSortA(a, left, j);
+				left = i;
+			}
+			else
+			{
+				QuickSortA(a, i, right);
+				right = j;
+			}
+		}
+	}
+
+	// @PolMul(u, v, z) -- z = u*v for polynomials given highest power first
+	public static void PolMul(MultiM u, MultiM v, MultiM z)
+	{
+		if (u.Cs != 1 || v.Cs != 1)
+		{
+			MultiMD.ErrNotColumn();
+			return;
+		}
+		bool oldExpanded = MultiFD.expanded;
+		int oldfMC = Calc.fMC;
+		int oldmMax = MultiID.mMax;
+		XPCalLst.Expand();
+		// Row i of u times row j of v adds to row i + j. Example: [2, 0] * [1, 0] = [2, 0, 0].
+		MultiM res = new MultiM(Calc.fMC, u.Rs + v.Rs - 1, 1);
+		for (int i = 0; i < u.Rs; i++)
+			for (int j = 0; j < v.Rs; j++)
+				MultiFD.RAddF(u.E[i, 0] * v.E[j, 0], res.E[i + j, 0]);
+		MultiFD.expanded = oldExpanded;
+		Calc.fMC = oldfMC;
+		MultiID.mMax = oldmMax;
+		PolNorm(res);
+		Calc.SetToNM(res, z);
+	}
+
+	// @PolDiv(u, v, div, z) -- z = quotient (div true) or remainder (div false) of u / v
+	public static void PolDiv(MultiM u, MultiM v, bool div, MultiM z)
+	{
+		if (u.Cs != 1 || v.Cs != 1)
+		{
+			MultiMD.ErrNotColumn();
+			return;
+		}
+		bool oldExpanded = MultiFD.expanded;
+		int oldfMC = Calc.fMC;
+		int oldmMax = MultiID.mMax;
+		XPCalLst.Expand();
+		// Long division on copies with leading zeros stripped, so u and v are unchanged.
+		MultiM r = new MultiM(Calc.fMC, u.Rs, 1);
+		r &= u;
+		MultiM d = new MultiM(Calc.fMC, v.Rs, 1);
+		d &= v;
+		PolNorm(r);
+		PolNorm(d);
+		if (d.E[0, 0] == MultiFD.fZero)
+		{
+			MultiFD.expanded = oldExpanded;
+			Calc.fMC = oldfMC;
+			MultiID.mMax = oldmMax;
+			MultiID.MuWriteErr("PolDiv: division by the zero polynomial");
+			return;
+		}
+		int nu = r.Rs;
+		int nv = d.Rs;
+		MultiM q = new MultiM(1, 1, 1);
+		if (nu >= nv)
+		{
+			q = new MultiM(Calc.fMC, nu - nv + 1, 1);
+			// As in RREF: an update that is negligible against the value it replaces at the
+			// caller's precision becomes exact zero, so a remainder that vanishes comes out as [0].
+			MultiF delta = new MultiF(Calc.fMC - MultiFD.fGuard);
+			MultiF delta2 = new MultiF(Calc.fMC - MultiFD.fGuard);
+			for (int k = 0; k <= nu - nv; k++)
+			{
+				XPCalLst.SetToNM(r.E[k, 0] / d.E[0, 0], q.E[k, 0]);
+				for (int j = 1; j < nv; j++)
+				{
+					delta &= r.E[k + j, 0];
+					XPCalLst.SetToNM(r.E[k + j, 0] - q.E[k, 0] * d.E[j, 0], r.E[k + j, 0]);
+					delta2 &= delta - r.E[k + j, 0];
+					if (delta2 == delta) XPCalLst.SetToNM(MultiFD.fZero, r.E[k + j, 0]);
+				}
+				// The eliminated leading coefficient is set, not computed.
+				XPCalLst.SetToNM(MultiFD.fZero, r.E[k, 0]);
+			}
+		}
+		// The remainder is the last nv - 1 rows (all of u when deg u < deg v); a constant divisor
+		// leaves [0]. Example: [1, 0, -1] / [1, -1] gives quotient [1, 1] and remainder [0].
+		MultiM res;
+		if (div) res = q;
+		else if (nu < nv) res = r;
+		else if (nv == 1) res = new MultiM(1, 1, 1);
+		else
+		{
+			res = new MultiM(Calc.fMC, nv - 1, 1);
+			for (int i = 0; i < nv - 1; i++)
+				XPCalLst.SetToNM(r.E[nu - nv + 1 + i, 0], res.E[i, 0]);
+		}
+		MultiFD.expanded = oldExpanded;
+		Calc.fMC = oldfMC;
+		MultiID.mMax = oldmMax;
+		PolNorm(res);
+		Calc.SetToNM(res, z);
+	}
+
+	// @CharPoly(x, z) -- z = coefficients of det(lambda I - x), highest power first
+	public static void CharPoly(MultiM x, MultiM z)
+	{
+		// Berkowitz's division-free method, exact for integer matrices. The polynomial p of the
+		// leading r x r block is extended to size r + 1 by the Toeplitz column t = [1, -a_rr,
+		// -R·S, -R·A·S, ..., -R·A^(r-1)·S], where R is row r and S column r left of and above the
+		// diagonal and A the r x r block: p'_i = sum_j t_(i-j)·p_j. Example: [[0, -2], [1, 3]]
+		// gives [1, -3, 2].
+		if (x.Rs == 0)
+		{
+			MultiMD.ErrNotMatrix();
+			return;
+		}
+		if (x.Rs != x.Cs)
+		{
+			MultiMD.ErrNotSquare();
+			return;
+		}
+		bool oldExpanded = MultiFD.expanded;
+		int oldfMC = Calc.fMC;
+		int oldmMax = MultiID.mMax;
+		XPCalLst.Expand();
+		int n = x.Rs;
+		MultiF[] p = new MultiF[] { MultiFD.fOne, -x.E[0, 0] };
+		for (int r = 1; r < n; r++)
+		{
+			MultiF[] t = new MultiF[r + 2];
+			t[0] = MultiFD.fOne;
+			t[1] = -x.E[r, r];
+			MultiF[] s = new MultiF[r];
+			for (int i = 0; i < r; i++)
+				s[i] = x.E[i, r];
+			for (int k = 0; k < r; k++)
+			{
+				MultiF dot = new MultiF(Calc.fMC);
+				for (int i = 0; i < r; i++)
+					MultiFD.RAddF(x.E[r, i] * s[i], dot);
+				t[k + 2] = -dot;
+				if (k == r - 1) break;
+				// s becomes A·s for the next power.
+				MultiF[] s2 = new MultiF[r];
+				for (int i = 0; i < r; i++)
+				{
+					s2[i] = new MultiF(Calc.fMC);
+					for (int l = 0; l < r; l++)
+						MultiFD.RAddF(x.E[i, l] * s[l], s2[i]);
+				}
+				s = s2;
+			}
+			MultiF[] p2 = new MultiF[r + 2];
+			for (int i = 0; i < r + 2; i++)
+			{
+				p2[i] = new MultiF(Calc.fMC);
+				for (int j = 0; j <= Math.Min(i, r); j++)
+					MultiFD.RAddF(t[i - j] * p[j], p2[i]);
+			}
+			p = p2;
+		}
+		MultiM res = new MultiM(Calc.fMC, n + 1, 1);
+		for (int i = 0; i <= n; i++)
+			XPCalLst.SetToNM(p[i], res.E[i, 0]);
+		MultiFD.expanded = oldExpanded;
+		Calc.fMC = oldfMC;
+		MultiID.mMax = oldmMax;
+		Calc.SetToNM(res, z);
+	}
+
+	// @Balance(x) -- returns D^-1·x·D, D diagonal of powers of 10 evening out row and column norms
+	public static MultiM Balance(MultiM x)
+	{
+		if (x.Rs == 0)
+		{
+			MultiMD.ErrNotMatrix();
+			return MultiMD.mZero;
+		}
+		if (x.Rs != x.Cs)
+		{
+			MultiMD.ErrNotSquare();
+			return MultiMD.mZero;
+		}
+		bool oldExpanded = MultiFD.expanded;
+		int oldfMC = Calc.fMC;
+		int oldmMax = MultiID.mMax;
+		XPCalLst.Expand();
+		int n = x.Rs;
+		MultiM a = new MultiM(Calc.fMC, n, n);
+		a &= x;
+		MultiF f, g, s;
+		MultiF c = new MultiF(Calc.fMC);
+		MultiF r = new MultiF(Calc.fMC);
+		// Each pass compares the off-diagonal norms c of column i and r of row i. f = 10^k is
+		// chosen so that c·f and r/f are within a factor 10 of each other; row i is divided by f
+		// and column i multiplied by f when that lowers c + r by more than 5%. Scaling by a power
+		// of 10 is exact in decimal. Passes repeat until nothing changes. Example: [[1, 100],
+		// [0.01, 1]] becomes [[1, 1], [1, 1]].
+		bool done = false;
+		while (!done)
+		{
+			done = true;
+			for (int i = 0; i < n; i++)
+			{
+				MultiFD.ClearF(c);
+				MultiFD.ClearF(r);
+				for (int j = 0; j < n; j++)
+					if (j != i)
+					{
+						MultiFD.RAddF(Abs(a.E[j, i]), c);
+						MultiFD.RAddF(Abs(a.E[i, j]), r);
+					}
+				if (c == MultiFD.fZero || r == MultiFD.fZero) continue;
+				g = r / 10;
+				f = new MultiF(1);
+				f &= 1;
+				s = c + r;
+				while (c < g)
+				{
+					f = f * 10;
+					c &= c * 100;
+				}
+				g = r * 10;
+				while (c > g)
+				{
+					f = f / 10;
+					c &= c / 100;
+				}
+				if ((c + r) / f * 100 < s * 95)
+				{
+					done = false;
+					for (int j = 0; j < n; j++)
+						a.E[i, j] = a.E[i, j] / f;
+					for (int j = 0; j < n; j++)
+						a.E[j, i] = a.E[j, i] * f;
+				}
+			}
+		}
+		MultiFD.expanded = oldExpanded;
+		Calc.fMC = oldfMC;
+		MultiID.mMax = oldmMax;
+		MultiM z = new MultiM();
+		Calc.SetToNM(a, z);
+		return z;
+	}
+
+	// @Hess(x) -- returns an upper Hessenberg matrix similar to x
+	public static MultiM Hess(MultiM x)
+	{
+		if (x.Rs == 0)
+		{
+			MultiMD.ErrNotMatrix();
+			return MultiMD.mZero;
+		}
+		if (x.Rs != x.Cs)
+		{
+			MultiMD.ErrNotSquare();
+			return MultiMD.mZero;
+		}
+		bool oldExpanded = MultiFD.expanded;
+		int oldfMC = Calc.fMC;
+		int oldmMax = MultiID.mMax;
+		XPCalLst.Expand();
+		int n = x.Rs;
+		MultiM a = new MultiM(Calc.fMC, n, n);
+		a &= x;
+		// Stabilised elimination: for each column m-1 the largest entry below the diagonal is
+		// brought to row m by swapping rows and columns m and piv (a similarity). Each row i > m
+		// then loses y = a[i,m-1]/a[m,m-1] times row m, and column m gains y times column i,
+		// which keeps the matrix similar. The eliminated entries are set to exact zero.
+		for (int m = 1; m < n - 1; m++)
+		{
+			MultiF xp = MultiFD.fZero;
+			int piv = m;
+			for (int j = m; j < n; j++)
+				if (Abs(a.E[j, m - 1]) > Abs(xp))
+				{
+					xp = a.E[j, m - 1];
+					piv = j;
+				}
+			if (piv != m)
+			{
+				for (int j = m - 1; j < n; j++)
+					SwapC(ref a.E[piv, j], ref a.E[m, j]);
+				for (int j = 0; j < n; j++)
+					SwapC(ref a.E[j, piv], ref a.E[j, m]);
+			}
+			if (xp == MultiFD.fZero) continue;
+			for (int i = m + 1; i < n; i++)
+			{
+				if (a.E[i, m - 1] == MultiFD.fZero) continue;
+				MultiF y = a.E[i, m - 1] / xp;
+				a.E[i, m - 1] = new MultiF(1);
+				for (int j = m; j < n; j++)
+					a.E[i, j] = a.E[i, j] - y * a.E[m, j];
+				for (int j = 0; j < n; j++)
+					a.E[j, m] = a.E[j, m] + y * a.E[j, i];
+			}
+		}
+		MultiFD.expanded = oldExpanded;
+		Calc.fMC = oldfMC;
+		MultiID.mMax = oldmMax;
+		MultiM z = new MultiM();
+		Calc.SetToNM(a, z);
+		return z;
+	}
 } // of XMCalLst class
 
 } //of namespace

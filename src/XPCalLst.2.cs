@@ -1029,5 +1029,286 @@ namespace MyNamespace {
             MultiFD.DoneF(z2);
             MultiFD.DoneF(T);
         }
+        /// <summary>
+        /// Lerch's transcendent Phi(x, s, a) = sum over n >= 0 of x^n/(a+n)^s, with |a+n|^s when T
+        /// is false, for |x| &lt;= 1, at the caller's precision plus only the guard words. For a
+        /// &lt;= 0 the first terms are summed directly and the rest is x^m Phi(x, s, v) with v =
+        /// a+m > 0. That tail is taken by Euler-Maclaurin summation for x = 1 (Hurwitz zeta), by
+        /// the Cohen-Villegas-Zagier acceleration of the alternating series for x &lt; -1/2, or of
+        /// the alternating series of the Aj sums (condensation) for x > 1/2, when s > 0; otherwise
+        /// by plain summation.
+        /// </summary>
+        public static void Lerch(MultiF x, MultiF s, MultiF a, bool T, int zI) {
+            string name = "Lerch";
+            if (T) {
+                name = "LerchT";
+                // a.C >= 0 means a is integral.
+                if (a <= MultiFD.fZero && a.C >= 0) {
+                    Calc.ClearN(zI);
+                    MultiID.MuWriteErr($"{name}: LerchPhi is not defined for integer a <= 0");
+                    return;
+                }
+                if (a.S && s.C < 0) {
+                    Calc.ClearN(zI);
+                    MultiID.MuWriteErr($"{name}: Pow() is not defined for a < 0 and s not integer");
+                    return;
+                }
+            }
+            if (x > MultiFD.fOne || x < MultiFD.fMOne) {
+                Calc.ClearN(zI);
+                MultiID.MuWriteErr($"{name}: Cannot compute LerchPhi(x, s, a) for |x| > 1");
+                return;
+            }
+            // The series diverges at x = 1 for s <= 1 and at x = -1 for s <= 0.
+            if ((x == MultiFD.fOne && s <= MultiFD.fOne) || (x == MultiFD.fMOne && s <= MultiFD.fZero)) {
+                Calc.ClearN(zI);
+                MultiID.MuWriteErr($"{name}: The series for LerchPhi(x, s, a) diverges for x = 1, s <= 1 and for x = -1, s <= 0");
+                return;
+            }
+            bool aZero = !T && a <= MultiFD.fZero && a.C >= 0;
+            if (aZero) {
+                MultiID.WriteLn($"{name}: Integer a <= 0, one infinite term ignored");
+            }
+            bool Save = MultiFD.expanded;
+            int SaveMC = Calc.fMC, SaveMMax = MultiID.mMax;
+            Expand();
+            MultiF xx = new MultiF(Calc.fMC), ss = new MultiF(Calc.fMC), v = new MultiF(Calc.fMC);
+            MultiF h = new MultiF(Calc.fMC), xp = new MultiF(Calc.fMC), t = new MultiF(Calc.fMC);
+            MultiF b = new MultiF(Calc.fMC);
+            xx &= x; ss &= s; v &= a;
+            xp &= 1;
+            bool ok = true;
+            // s odd: a negative base gives a negative power (T only).
+            bool sOdd = s.C == 0 && (s.V[0] & 1) == 1;
+            if (v <= MultiFD.fZero) {
+                // m = -floor(a) leading terms, one more for integral a so that v = 1.
+                double fl;
+                int m = 0;
+                MultiFD.FloorF(v, t);
+                MultiFD.GetDbF(out fl, t);
+                if (-fl > 1e8) {
+                    MultiID.MuWriteErr($"{name}: a is too large a negative number");
+                    ok = false;
+                } else {
+                    m = aZero ? 1 - (int)fl : -(int)fl;
+                }
+                for (int i = 0; i < m && ok; i++) {
+                    if (!MultiFD.ZTestF(v)) {
+                        b &= v;
+                        b.S = false;
+                        PowNF(b, ss, t);
+                        t &= xp / t;
+                        if (T && v.S && sOdd) MultiFD.ChSF(t);
+                        h += t;
+                    }
+                    xp *= xx;
+                    v += MultiFD.fOne;
+                    ok = LerchGoOn(name, i);
+                }
+            }
+            if (ok) {
+                if (xx == MultiFD.fOne) {
+                    ok = HurwitzEM(ss, v, t, name);
+                } else if (ss > MultiFD.fZero && (xx < MultiFD.fMHalf || xx > MultiFD.fHalf)) {
+                    ok = LerchCVZ(xx, ss, v, t, name);
+                } else {
+                    ok = LerchSum(xx, ss, v, t, name);
+                }
+            }
+            if (ok) {
+                t &= h + xp * t;
+            }
+            MultiFD.expanded = Save;
+            Calc.fMC = SaveMC;
+            MultiID.mMax = SaveMMax;
+            if (!ok) {
+                Calc.ClearN(zI);
+                return;
+            }
+            Calc.SetToN(t, zI);
+            Calc.NormN(zI);
+        }
+
+        // Interrupt, abort and status check for the Lerch loops; false to stop.
+        static bool LerchGoOn(string name, int it) {
+            MultiID.MuInterrupt();
+            if (MultiID.statReq3) {
+                Common.SingleSpace();
+                MultiID.WriteT($"{name}: Iteration = {it}");
+                MultiID.TimeDel();
+                MultiID.statReq3 = false;
+            }
+            return !(MultiID.muAbort || MultiID.muErr);
+        }
+
+        // z = sum over n >= 0 of x^n/(v+n)^s, v > 0, summed until the terms, once they are
+        // falling, no longer change the sum.
+        static bool LerchSum(MultiF x, MultiF s, MultiF v, MultiF z, string name) {
+            MultiF sum = new MultiF(Calc.fMC), old = new MultiF(Calc.fMC), xp = new MultiF(Calc.fMC);
+            MultiF w = new MultiF(Calc.fMC), t = new MultiF(Calc.fMC), tOld = new MultiF(Calc.fMC);
+            xp &= 1; w &= v;
+            for (int n = 0; ; n++) {
+                PowNF(w, s, t);
+                t &= xp / t;
+                old &= sum;
+                sum += t;
+                t.S = false;
+                if (n > 0 && t <= tOld && sum == old) break;
+                tOld &= t;
+                xp *= x;
+                w += MultiFD.fOne;
+                if (!LerchGoOn(name, n)) return false;
+            }
+            z &= sum;
+            return true;
+        }
+
+        // Cohen-Villegas-Zagier acceleration of sum over k >= 0 of (-1)^k c_k, with c_k =
+        // |x|^k/(v+k)^s for x &lt; 0, or the condensed sums c_k = Aj(x, s, v, k) for x > 0; both are
+        // moment sequences for s > 0, v > 0, so n terms give about 5.8^-n relative error.
+        static bool LerchCVZ(MultiF x, MultiF s, MultiF v, MultiF z, string name) {
+            int n = (int)(1.31 * Calc.fMC * MultiID.muDMax) + 3;
+            MultiF d = new MultiF(Calc.fMC), b = new MultiF(Calc.fMC), c = new MultiF(Calc.fMC);
+            MultiF sum = new MultiF(Calc.fMC), t = new MultiF(Calc.fMC), w = new MultiF(Calc.fMC);
+            MultiF ax = new MultiF(Calc.fMC), xp = new MultiF(Calc.fMC);
+            bool cond = x > MultiFD.fZero;
+            // d = ((3+sqrt 8)^n + (3+sqrt 8)^-n)/2
+            t &= 8;
+            MultiFD.SqRootF(t, w);
+            w += 3;
+            t &= n;
+            PowNF(w, t, d);
+            d &= (d + MultiFD.fOne / d) / 2;
+            b &= -1;
+            c &= -d;
+            ax &= x; ax.S = false;
+            xp &= 1; w &= v;
+            for (int k = 0; k < n; k++) {
+                if (cond) {
+                    if (Aj(x, s, v, k, t, name) != 0) {
+                        MultiID.MuWriteErr($"{name}: Overflow in Aj()");
+                        return false;
+                    }
+                } else {
+                    PowNF(w, s, t);
+                    t &= xp / t;
+                    xp *= ax;
+                    w += MultiFD.fOne;
+                }
+                c &= b - c;
+                sum += c * t;
+                MultiFD.RMul1F(k + n, b);
+                MultiFD.RMul1F(k - n, b);
+                MultiFD.RMul1F(2, b);
+                MultiFD.RDiv1F(2 * k + 1, b);
+                MultiFD.RDiv1F(k + 1, b);
+                if (!LerchGoOn(name, k)) return false;
+            }
+            z &= sum / d;
+            return true;
+        }
+
+        // z = zeta(s, v) = sum over n >= 0 of 1/(v+n)^s, s > 1, v > 0: N plain terms, then
+        // Euler-Maclaurin at M = v+N: M^(1-s)/(s-1) + M^-s/2 + sum over k of B(2k)/(2k)!
+        // (s)_(2k-1) M^(1-s-2k). B(2k)/(2k)! = c_k/4^k with c_0 = 1 and
+        // c_k = 1/(2k)! - sum over j < k of c_j/(2(k-j)+1)!, from (x/2)cosh(x/2) = (x/2)coth(x/2)
+        // sinh(x/2); the c_k fall like pi^-2k, and so do their rounding errors.
+        static bool HurwitzEM(MultiF s, MultiF v, MultiF z, string name) {
+            MultiF sum = new MultiF(Calc.fMC), old = new MultiF(Calc.fMC), w = new MultiF(Calc.fMC);
+            MultiF t = new MultiF(Calc.fMC), sm1 = new MultiF(Calc.fMC), q = new MultiF(Calc.fMC);
+            MultiF m2 = new MultiF(Calc.fMC), tOld = new MultiF(Calc.fMC);
+            double sD;
+            MultiFD.GetDbF(out sD, s);
+            int n, k, j;
+            int nMax = (int)Math.Min(Calc.fMC * MultiID.muDMax + Math.Abs(sD), 1e8) + 1;
+            sm1 &= s - 1;
+            w &= v;
+            for (n = 0; n < nMax; n++) {
+                PowNF(w, s, t);
+                t &= MultiFD.fOne / t;
+                old &= sum;
+                sum += t;
+                // Done when the rest, about (v+n)^(1-s)/(s-1), no longer counts either.
+                q &= sum + t * w / sm1;
+                if (q == old) {
+                    z &= sum;
+                    return true;
+                }
+                w += MultiFD.fOne;
+                if (!LerchGoOn(name, n)) return false;
+            }
+            PowNF(w, s, t);
+            t &= MultiFD.fOne / t;
+            sum += w * t / sm1;
+            sum += t / 2;
+            q &= s * t / (4 * w);
+            m2 &= 4 * w * w;
+            System.Collections.Generic.List<MultiF> cs = new System.Collections.Generic.List<MultiF>();
+            System.Collections.Generic.List<MultiF> invF = new System.Collections.Generic.List<MultiF>();
+            cs.Add(MultiFD.fOne);
+            invF.Add(MultiFD.fOne);
+            for (k = 1; ; k++) {
+                while (invF.Count <= 2 * k + 1) invF.Add(invF[invF.Count - 1] / invF.Count);
+                MultiF ck = new MultiF(Calc.fMC);
+                ck &= invF[2 * k];
+                for (j = 0; j < k; j++) ck -= cs[j] * invF[2 * (k - j) + 1];
+                cs.Add(ck);
+                t &= ck * q;
+                old &= sum;
+                sum += t;
+                t.S = false;
+                // The series is asymptotic: stop where it converged, or where the terms turn.
+                if (sum == old || (k > 1 && t > tOld)) break;
+                tOld &= t;
+                q &= q * (s + (2 * k - 1)) * (s + 2 * k) / m2;
+                if (!LerchGoOn(name, k)) return false;
+            }
+            z &= sum;
+            return true;
+        }
+
+        /// <summary>
+        /// RRInt(y, z): nList[zI] becomes a random integer between y and z, both included; either
+        /// may be the larger, and a bound that is not an integer is taken inwards. The random
+        /// fraction comes from the generator entry "RN", as Ran's does, and moves it on by one
+        /// draw. nList[yI] is not changed.
+        /// </summary>
+        public static void RRIntN(int yI, int zI) {
+            MultiF lo = new MultiF(Calc.fMC), hi = new MultiF(Calc.fMC), t;
+            lo &= Common.nList[yI];
+            hi &= Common.nList[zI];
+            if (lo > hi) {
+                t = lo; lo = hi; hi = t;
+            }
+            // lo = ceiling(lo) = -floor(-lo), hi = floor(hi)
+            MultiFD.ChSF(lo);
+            MultiFD.FloorF(lo, lo);
+            MultiFD.ChSF(lo);
+            MultiFD.FloorF(hi, hi);
+            if (lo > hi) {
+                MultiID.MuWriteErr("RRInt: There is no integer between the bounds, continuing...");
+                return;
+            }
+            bool Save = MultiFD.expanded;
+            int SaveMC = Calc.fMC, SaveMMax = MultiID.mMax;
+            Expand();
+            MultiF range = new MultiF(Calc.fMC);
+            range &= hi - lo + 1;
+            // The random fraction needs a few words more than the range has.
+            int more = (int)Math.Min(range.N + range.C + 2 - Calc.fMC, MultiID.muNMax);
+            if (more > 0) ExpandMore(more);
+            int nI;
+            Common.LFindAdd("RN", out nI);
+            Calc.RRanN(nI);
+            MultiF r = new MultiF(Calc.fMC);
+            MultiFD.MulF(Common.nList[nI], range, r);
+            MultiFD.FloorF(r, r);
+            MultiFD.RAddF(lo, r);
+            MultiFD.expanded = Save;
+            Calc.fMC = SaveMC;
+            MultiID.mMax = SaveMMax;
+            Calc.SetToN(r, zI);
+            Calc.NormN(zI);
+        }
     }
 }

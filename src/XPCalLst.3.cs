@@ -1278,14 +1278,14 @@ namespace MyNamespace
 			int tc = Calc.fMC;
 			int tM = MultiID.mMax;
 			Expand();
-			// The cube root is computed as exp(ln|x|/3). The sign is taken off only for the
-			// logarithm and then put back on x. It is not applied to the result.
+			// The cube root is computed as exp(ln|x|/3). The sign is taken off for the logarithm,
+			// then put back on x and given to the result.
 			bool s = x.S;
 			x.S = false;
 			LnN(x, zI);
 			RDivN(MultiFD.fThree, zI);
 			RExpN(zI);
-			x.S = s;
+			x.S = s; Common.nList[zI].S = s;
 			MultiFD.expanded = te;
 			Calc.fMC = tc;
 			MultiID.mMax = tM;

@@ -24,6 +24,7 @@ namespace MyNamespace
 			// Try to find in file pi
 			if (!Calc.ReadFile ("Pi.XPN", ptrPi)) {
 				MultiPi.PiAb (Common.nList [ptrPi]);
+				SaveXPN ("Pi.XPN", ptrPi);
 			}
 			if (Common.nList [ptrPi].N != Calc.fMC) {
 				MultiID.WriteLn ("Error in Pi, N = " + (Common.nList [ptrPi].N * MultiID.muDMax - 3).ToString ()
@@ -72,11 +73,31 @@ namespace MyNamespace
 				MLnLN (SF, false, ptrLn10);
 				Common.ChSN (ptrLn10);
 				MultiFD.DoneF (SF);
+				SaveXPN ("Ln10.XPN", ptrLn10);
 			}
 			if (Common.nList [ptrLn10].N != Calc.fMC) {
 				MultiID.WriteLn ("Error in Ln10, fMC = " + Calc.fMC.ToString ());
 			}
 			return ptrLn10;
+		}
+		/// <summary>
+		/// Keeps a computed constant in homeDir for Calc.ReadFile, in base 10 and without the page
+		/// echo; a stopped computation or a file that cannot be written is skipped.
+		/// </summary>
+		static void SaveXPN (string file, int zI)
+		{
+			bool quietSave = Common.quiet;
+			int baseSave = MultiID.baseO;
+			Common.quiet = true;
+			MultiID.baseO = 10;
+			try {
+				if (!MultiID.muAbort)
+					using (System.IO.StreamWriter w = new System.IO.StreamWriter (System.IO.Path.Combine (Common.homeDir, file)))
+						FormatN (w, Common.nList [zI].Nm, Common.nList [zI]);
+			} catch (Exception) {
+			}
+			Common.quiet = quietSave;
+			MultiID.baseO = baseSave;
 		}
 		public static void SetToLn10N (int zI)
 		{

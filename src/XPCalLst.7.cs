@@ -26,6 +26,7 @@ namespace MyNamespace {
 			if ((z.N + z.C) > 0) {
 				MultiFD.ReSizeF((int)(z.N + z.C), p);
 				MultiFD.IntF(p2, p);
+				MultiFD.ShiftL(p.C, p); // zero words NormF moved into C, as WriteSI ignores C
 				MultiFD.RFracF(p2);
 				if (MultiID.EQ1SI(1, p)) {
 					MultiID.WriteT(outB, outF, "1", ref tot, width);
@@ -355,7 +356,7 @@ namespace MyNamespace {
 			};
 			e[1] = 1; first = false;
 			do {
-				MultiID.SetTo1SI(1, x);
+				MultiFD.SetTo1F(1, x); // also resets the C that RAddF may have set
 				for (sd = 1; sd <= PrimeFA.nF; sd++) {
 					MultiID.SetToDbSI(e[sd], y);
 					MultiID.PowSI(PrimeFA.primes.a[sd], y, p2);

@@ -348,9 +348,9 @@ namespace MyNamespace
 
     public static void CompN(MultiF x, MultiF y, string op, string op2, int zI)
     {
-      // CompFF gives negative, zero or positive; op2 carries the two-character operators and is
+      // CompFF(y, x) gives the sign of x - y; op2 carries the two-character operators and is
       // tested first, and unknown operators give false.
-      int c = MultiFD.CompFF(x, y);
+      int c = MultiFD.CompFF(y, x);
       bool tB;
 
       if (op2 == "<=")

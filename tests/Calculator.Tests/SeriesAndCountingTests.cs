@@ -1,0 +1,142 @@
+using System;
+using System.Windows.Forms;
+using MyNamespace;
+using Xunit;
+
+namespace Calculator.Tests
+{
+    /// <summary>
+    /// Lerch's transcendent, the exact binomial, the random integer and the diagonal matrix
+    /// product, checked against known digits at 64 digits.
+    /// </summary>
+    public class SeriesAndCountingTests : IDisposable
+    {
+        readonly int fMC;
+        readonly int z;
+
+        public SeriesAndCountingTests()
+        {
+            Start.Up();
+            fMC = Calc.fMC;
+            Calc.fMC = 8;
+            Common.InitNAdd(1, "t", out z);
+        }
+
+        public void Dispose()
+        {
+            Calc.fMC = fMC;
+            Common.LDelete(z);
+        }
+
+        static MultiF F(string s)
+        {
+            MultiF x = new MultiF(Calc.fMC);
+            int i;
+            MultiFD.ValueF10(s, out i, x);
+            return x;
+        }
+
+        static string Out(MultiF x)
+        {
+            RichTextBox b = new RichTextBox();
+            int tot = 0;
+            MultiFD.WriteF(b, null, x, ref tot, 0);
+            return b.Text;
+        }
+
+        // x must agree with the known digits to one unit in the last of them.
+        static void Near(string known, MultiF x)
+        {
+            int digits = known.TrimStart('-').Replace(".", "").TrimStart('0').Length;
+            MultiF k = F(known), d = new MultiF(Calc.fMC), tol = F("1E-" + (digits - 1));
+            MultiFD.SubF(x, k, d);
+            d.S = false; k.S = false;
+            MultiFD.MulF(tol, k, tol);
+            Assert.True(MultiFD.CompFF(d, tol) >= 0, known + " expected, got " + Out(x));
+        }
+
+        static void Exact(string known, MultiF x)
+        {
+            Assert.True(MultiFD.CompFF(x, F(known)) == 0, known + " expected, got " + Out(x));
+        }
+
+        [Fact]
+        public void LerchAtOneMinusOneAndNearOne()
+        {
+            // x = 1: zeta(3); x = -1: eta(2) = pi^2/12; x = 0.9: Li2(0.9)/0.9; a < 0 with the T sign.
+            XPCalLst.Lerch(F("1"), F("3"), F("1"), false, z);
+            Near("1.202056903159594285399738161511449990764986292340498882", Common.nList[z]);
+            XPCalLst.Lerch(F("-1"), F("2"), F("1"), false, z);
+            Near("0.8224670334241132182362075833230125946094749506033992189", Common.nList[z]);
+            XPCalLst.Lerch(F("0.9"), F("2"), F("1"), false, z);
+            Near("1.444127470005509694634511660214392665611735870774400533", Common.nList[z]);
+            XPCalLst.Lerch(F("0.5"), F("3"), F("-2.5"), true, z);
+            Near("-1.19114530738060431898429031880060048985023773064502802", Common.nList[z]);
+            Assert.False(MultiID.muErr);
+            XPCalLst.Lerch(F("1"), F("1"), F("1"), false, z);
+            Assert.True(MultiID.muErr);
+        }
+
+        [Fact]
+        public void ExactBinomial()
+        {
+            int k;
+            Common.InitNAdd(1, "k", out k);
+            Calc.SetToN(F("100"), z); Calc.SetToN(F("50"), k);
+            XMCalLst.BinoS(k, z);
+            Exact("100891344545564193334812497256", Common.nList[z]);
+            // 2*10^8 is stored as one word shifted by one: it is shifted back before use.
+            Calc.SetToN(F("200000000"), z); Calc.SetToN(F("2"), k);
+            XMCalLst.BinoS(k, z);
+            Exact("19999999900000000", Common.nList[z]);
+            Calc.SetToN(F("-5"), z); Calc.SetToN(F("3"), k);
+            XMCalLst.BinoS(k, z);
+            Exact("-35", Common.nList[z]);
+            Common.LDelete(k);
+        }
+
+        [Fact]
+        public void RandomIntegerStaysInRange()
+        {
+            int y;
+            Common.InitNAdd(1, "y", out y);
+            Calc.SetToN(F("7"), y); Calc.SetToN(F("7"), z);
+            XPCalLst.RRIntN(y, z);
+            Exact("7", Common.nList[z]);
+            for (int i = 0; i < 20; i++)
+            {
+                Calc.SetToN(F("3"), y); Calc.SetToN(F("0.5"), z);
+                XPCalLst.RRIntN(y, z);
+                MultiF r = Common.nList[z];
+                Assert.True(r == F("1") || r == F("2") || r == F("3"), Out(r));
+            }
+            Calc.SetToN(F("1.5"), y); Calc.SetToN(F("1.7"), z);
+            XPCalLst.RRIntN(y, z);
+            Assert.True(MultiID.muErr);
+            Common.LDelete(y);
+        }
+
+        [Fact]
+        public void DiagonalTimesColumnAndSingularInverse()
+        {
+            MultiM v, c;
+            MultiMD.Matrix(Calc.fMC, 1, 3, out v);
+            MultiMD.Matrix(Calc.fMC, 3, 1, out c);
+            for (int i = 0; i < 3; i++)
+            {
+                MultiFD.SetTo1F(i + 1, v.E[0, i]);
+                MultiFD.SetTo1F(10, c.E[i, 0]);
+            }
+            XMCalLst.DiagonalN(v, z);
+            XMCalLst.MulN(Common.nList[z], c, z);
+            MultiM p = Common.nList[z];
+            Assert.Equal(3, p.Rs);
+            Assert.Equal(1, p.Cs);
+            for (int i = 0; i < 3; i++)
+                Exact((10 * (i + 1)).ToString(), p.E[i, 0]);
+            MultiMD.Matrix(Calc.fMC, 2, 2, out v);
+            XMCalLst.InvN(v, z);
+            Assert.True(MultiID.muErr);
+        }
+    }
+}
