@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Windows.Forms;
 
 namespace MyNamespace
 {
@@ -47,11 +46,18 @@ namespace MyNamespace
             Common.running = true;
             MultiID.muAbort = false;
             MultiID.muErr = false;
-            RunLines(text, false);
-            // The abort is reported once, however deep in code files it was seen.
-            if (MultiID.muAbort)
-                MultiID.WriteLn("Operator abort");
-            Common.running = false;
+            // running is cleared even when a function fails, so the window takes input again.
+            try
+            {
+                RunLines(text, false);
+                // The abort is reported once, however deep in code files it was seen.
+                if (MultiID.muAbort)
+                    MultiID.WriteLn("Operator abort");
+            }
+            finally
+            {
+                Common.running = false;
+            }
         }
 
         /// <summary>
@@ -581,6 +587,27 @@ namespace MyNamespace
         }
 
         /// <summary>
+        /// One of MultiPi's methods, run with guard words as SetToPiN runs GetPiPtr, so that it
+        /// converges; the result is cut to the current precision.
+        /// </summary>
+        static Action<MultiN[], int> PiBy(Action<MultiF, bool> method)
+        {
+            return (a, z) =>
+            {
+                bool expandedSave = MultiFD.expanded;
+                int fMCSave = fMC;
+                int mMaxSave = MultiID.mMax;
+                MultiF x = new MultiF(1);
+                XPCalLst.Expand();
+                method(x, a.Length > 0 && !MultiFD.ZTestF(a[0]));
+                MultiFD.expanded = expandedSave;
+                fMC = fMCSave;
+                MultiID.mMax = mMaxSave;
+                SetToN(x, z);
+            };
+        }
+
+        /// <summary>
         /// The user functions of commands.md §2, by name without regard to case.
         /// </summary>
         static void MakeTable()
@@ -797,11 +824,11 @@ namespace MyNamespace
             F("Pi", 0, (a, z) => XPCalLst.SetToPiN(z));
             F("Ln10", 0, (a, z) => XPCalLst.SetToLn10N(z));
             F("Ran", 0, (a, z) => { XPCalLst.Ran(); Calc.SetToII(Common.iTop, z); });
-            F("PiAa", 0, (a, z) => MultiPi.PiAa(Common.nList[z]));
-            F("PiAb", 0, (a, z) => MultiPi.PiAb(Common.nList[z]));
-            F("PiGL", 1, (a, z) => MultiPi.PiGL(Common.nList[z], !MultiFD.ZTestF(a[0])));
-            F("PiAGM", 1, (a, z) => MultiPi.PiAGM(Common.nList[z], !MultiFD.ZTestF(a[0])));
-            F("PiCh", 0, (a, z) => MultiPi.PiCh(Common.nList[z]));
+            F("PiAa", 0, PiBy((x, s) => MultiPi.PiAa(x)));
+            F("PiAb", 0, PiBy((x, s) => MultiPi.PiAb(x)));
+            F("PiGL", 1, PiBy(MultiPi.PiGL));
+            F("PiAGM", 1, PiBy(MultiPi.PiAGM));
+            F("PiCh", 0, PiBy((x, s) => MultiPi.PiCh(x)));
             // Settings
             F("ModFMB", 1, R(XMCalLst.RModFMBN));
             F("CalSFTn", 1, R(XMCalLst.CalSFTn));
