@@ -112,21 +112,28 @@ namespace Calculator.Tests
         }
 
         [Fact]
-        public void LoggingWritesSessionToLogFile()
+        public void LogButtonWritesSessionToRegisteredLogFile()
         {
-            Start.Up();
+            ConfigForm form = Open();
             string log = Path.Combine(Path.GetTempPath(), "calc-log-test.XPL");
             File.Delete(log);
-            Common.logFile = log;
-
-            Common.ToggleLogg();
-            Assert.True(MultiID.logg);
-            Run("6*7");
-            Common.ToggleLogg();
-            Assert.False(MultiID.logg);
-            Run("123*1001");
+            try
+            {
+                Run("XMLOut \"" + log + "\"");
+                Get<Button>(form, "buttonLog").PerformClick();
+                Assert.True(MultiID.logg);
+                Run("6*7");
+                Get<Button>(form, "buttonLog").PerformClick();
+                Assert.False(MultiID.logg);
+                Run("123*1001");
+            }
+            finally
+            {
+                form.Dispose();
+            }
 
             string text = File.ReadAllText(log);
+            Assert.Contains("6*7", text);
             Assert.Contains("42", text);
             Assert.DoesNotContain("123123", text);
         }

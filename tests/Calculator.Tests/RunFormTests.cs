@@ -31,7 +31,7 @@ namespace Calculator.Tests
         }
 
         [Fact]
-        public void StopEndsLongRun()
+        public void StatusAndStopDuringLongRun()
         {
             Start.Up();
             Global.objRunForm.Show();
@@ -40,7 +40,15 @@ namespace Calculator.Tests
             Calc.fMC = 3000;
             Timer timer = new Timer();
             timer.Interval = 300;
-            timer.Tick += delegate { timer.Stop(); GetButton("buttonStop").PerformClick(); };
+            int ticks = 0;
+            // The first tick asks for the progress, the second stops the run.
+            timer.Tick += delegate
+            {
+                ticks++;
+                GetButton(ticks == 1 ? "buttonStatus" : "buttonStop").PerformClick();
+                if (ticks == 2)
+                    timer.Stop();
+            };
             timer.Start();
             Stopwatch sw = Stopwatch.StartNew();
             Global.runTextOut.Clear();
@@ -49,6 +57,7 @@ namespace Calculator.Tests
             Calc.fMC = oldFMC;
 
             Assert.True(sw.Elapsed.TotalSeconds < 30);
+            Assert.Contains(" done", Global.runTextOut.Text);
             Assert.Contains("Operator abort", Global.runTextOut.Text);
             Assert.DoesNotContain("= 2", Global.runTextOut.Text);
             Assert.False(Common.running);
