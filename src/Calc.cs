@@ -359,16 +359,17 @@ namespace MyNamespace
         /// Reads a number block written by XPCalLst.FormatN (base 10) into the slot, rounded to
         /// fMC words. The block named like the slot is used, else the first. A relative name is
         /// looked for in the current folder, then in homeDir. False, with nothing reported and the
-        /// slot unchanged, when there is no such file or block, or it holds fewer than fMC words.
+        /// slot unchanged, when there is no such file or block, or, when full (a cached constant),
+        /// it holds fewer than fMC words. A number that XMNOut wrote is exact however short.
         /// </summary>
-        public static bool ReadFile(string fileName, int zI)
+        public static bool ReadFile(string fileName, int zI, bool full = true)
         {
-            if (ReadBlock(fileName, zI))
+            if (ReadBlock(fileName, zI, full))
                 return true;
-            return !Path.IsPathRooted(fileName) && ReadBlock(Path.Combine(Common.homeDir, fileName), zI);
+            return !Path.IsPathRooted(fileName) && ReadBlock(Path.Combine(Common.homeDir, fileName), zI, full);
         }
 
-        private static bool ReadBlock(string path, int zI)
+        private static bool ReadBlock(string path, int zI, bool full)
         {
             string[] lines;
             try
@@ -432,10 +433,10 @@ namespace MyNamespace
             if (!Int64.TryParse(mt.Groups[3].Value, out count) || count != dg.Length + 1
                 || !Int64.TryParse(ex, out x))
                 return false;
-            // The top word holds t digits; the number must reach into its fMC-th word.
+            // The top word holds t digits; a full number must reach into its fMC-th word.
             int md = MultiID.muDMax;
             long t = ((x % md) + md) % md + 1;
-            if (count < t + (long)(fMC - 2) * md + 1)
+            if (full && count < t + (long)(fMC - 2) * md + 1)
                 return false;
             // Converted two words beyond fMC, then rounded to fMC by SetToN.
             int fMCSave = fMC;

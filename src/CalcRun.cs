@@ -295,7 +295,7 @@ namespace MyNamespace
             bool isNew = xI == 0;
             if (isNew)
                 Common.InitNAdd(1, rest, out xI);
-            if (!Calc.ReadFile(fI, xI))
+            if (!Calc.ReadFile(fI, xI, false))
             {
                 if (isNew)
                     Common.LDelete(xI);

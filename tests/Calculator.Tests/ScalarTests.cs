@@ -81,6 +81,11 @@ namespace Calculator.Tests
                     XPCalLst.FormatN(w, "Pi", F(alt));
                 XPCalLst.YankCon();
                 Exact(alt, N(XPCalLst.GetPiPtr()));
+                // A cache holding fewer digits than the precision is refused, and Pi is computed.
+                using (StreamWriter w = new StreamWriter("Pi.XPN"))
+                    XPCalLst.FormatN(w, "Pi", F("3.14"));
+                XPCalLst.YankCon();
+                Near(pi, N(XPCalLst.GetPiPtr()));
                 XPCalLst.SetToLn10N(z);
                 Near("2.3025850929940456840179914546843642076011014886288", N(z));
             }
