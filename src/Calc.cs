@@ -25,6 +25,8 @@ namespace MyNamespace
         public static int xMLOut;
         public static int xMNIn;
         public static int xMNOut;
+        // The generator behind the zero seed of RRanN.
+        static readonly Random fresh = new Random();
 
         /// <summary>
         /// fMC is left alone: MultiFD() sets it.
@@ -225,17 +227,18 @@ namespace MyNamespace
         /// <summary>
         /// The slot becomes a pseudo-random number uniform in [0, 1), fMC words long, drawn from
         /// a generator seeded by the slot's old value (Ran puts a clock seed there). Slot 0, the
-        /// "zero seed" Ran passes at low precision, is never written.
+        /// "zero seed" Ran passes at low precision, draws a fresh number into Top instead.
         /// </summary>
         public static void RRanN(int zI)
         {
-            if (zI <= 0)
-                return;
+            bool zero = zI <= 0;
+            if (zero)
+                zI = Common.iTop;
             MultiN z = Common.nList[zI];
             int seed = (int)z.C;
             for (int i = 0; i < z.N; i++)
                 seed = unchecked(seed * 31 + z.V[i]);
-            Random g = new Random(seed);
+            Random g = zero ? fresh : new Random(seed);
             MultiF t = new MultiF(fMC);
             for (int i = 0; i < fMC; i++)
                 t.V[i] = g.Next(MultiID.baseM);

@@ -83,6 +83,17 @@ namespace Calculator.Tests
             XPCalLst.RRIntN(y, z);
             Assert.True(MultiID.muErr);
             Common.LDelete(y);
+            // Ran at the default precision takes the zero seed: each call gives a fresh value in [0, 1).
+            Calc.fMC = fMC;
+            MultiF[] r2 = new MultiF[2];
+            for (int i = 0; i < 2; i++)
+            {
+                XPCalLst.Ran();
+                r2[i] = new MultiF(Calc.fMC);
+                MultiFD.SetToF(Common.nList[Common.iTop], r2[i]);
+                Assert.True(r2[i] >= F("0") && r2[i] < F("1"), Out(r2[i]));
+            }
+            Assert.True(r2[0] != r2[1]);
         }
 
         [Fact]
