@@ -238,19 +238,17 @@ namespace MyNamespace
 
         public static MultiF operator ++(MultiF x)
         {
-            MultiFD.RAddF(MultiFD.fOne, x);
-            return x;
+            return x + MultiFD.fOne;
         }
 
         public static MultiF operator --(MultiF x)
         {
-            MultiFD.RAddF(MultiFD.fMOne, x);
-            return x;
+            return x + MultiFD.fMOne;
         }
 
         public override bool Equals(object o)
         {
-            return true;
+            return o is MultiF y && MultiFD.CompFF(y, this) == 0;
         }
         public override int GetHashCode()
         {

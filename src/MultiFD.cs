@@ -591,7 +591,7 @@ NormF(z);
         public static void SetToDbA(double db, MultiF z)	//set MultiF 'z' to double 'db' (accurate)
 {int i;
  // "E17" writes 18 significant digits, which are read back in base 10.
- ValueF10(db.ToString("E17"),out i,z);
+ ValueF10(db.ToString("E17", System.Globalization.CultureInfo.InvariantCulture),out i,z);
 }
 
         public static void SetToDeF(decimal de, MultiF z)	//set MultiF 'z' to decimal 'de'
@@ -922,7 +922,8 @@ long tbD;
       	d = dig;
       	if (-z.C==2)
       	{
-      	int num = MultiID.baseM + z.V[1];
+      	// A one-word number has a zero word just after the point.
+      	int num = MultiID.baseM + (z.N > 1 ? z.V[1] : 0);
 	digS = num.ToString();
       	j = MultiID.muDMax+1; i = 1;
         Write1F(digS, ref i, j, ref dig, d, outB, outF, ref tot, width);

@@ -498,10 +498,8 @@ namespace MyNamespace
 				MultiMD.ErrNotScalar();
 				return MultiMD.mZero;
 			}
-			// x is changed in place and returned. Because of this, postfix x++ also exposes the
-			// new value through the same object.
-			MultiFD.RAddF(MultiFD.fOne,x);
-			return x;
+			// A new value is returned, so that postfix x++ leaves the old value in the same object.
+			return x + 1;
 		}
 
 		/// <summary>  
@@ -515,15 +513,14 @@ namespace MyNamespace
 				MultiMD.ErrNotScalar();
 				return MultiMD.mZero;
 			}
-			MultiFD.RAddF(MultiFD.fMOne,x);
-			return x;
+			return x - 1;
 		}
  
 		// end of functions
 		// ==========================
 		public override bool Equals(object o)
 		{
-			return true;
+			return ReferenceEquals(this, o);
 		}
 
 		/// <summary>  

@@ -162,7 +162,7 @@ namespace MyNamespace
             // place before adding it back to itself.
             if (object.ReferenceEquals(x, z))
             {
-                ClearM(ref z);
+                SetToM(new MultiM(z.M, z.Rs, z.Cs), z);
                 return;
             }
 
@@ -179,7 +179,7 @@ namespace MyNamespace
             // restored.
             if (object.ReferenceEquals(x, y))
             {
-                ClearM(ref z);
+                SetToM(new MultiM(z.M, z.Rs, z.Cs), z);
                 return;
             }
 
@@ -1169,6 +1169,7 @@ namespace MyNamespace
             z.E[2, 0] &= (MultiF)Common.nList[hx] * x.E[2, 0];
             XPCalLst.CosN(r, hx);
             z.E[3, 0] &= (MultiF)Common.nList[hx];
+            Common.LDelete(hx);
             MultiFD.expanded = expSave;
             Calc.fMC = fSave;
             MultiID.mMax = mSave;

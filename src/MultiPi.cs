@@ -726,6 +726,11 @@ namespace MyNamespace {
 			if (MultiID.oldPct < 100.0) {
 				ReportPiCh();
 			}
+			// On abort or error the sums are incomplete, so x is shrunk to mark no result.
+			if (MultiID.muAbort || MultiID.muErr) {
+				MultiFD.ReSizeF(1, x);
+				return;
+			}
 			fA &= 640320;
 			SqRtIvF(fA, fB);
 			fA &= fB * sumT;

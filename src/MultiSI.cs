@@ -341,22 +341,20 @@ namespace MyNamespace
         //
         public static MultiSI operator ++(MultiSI x)
         {
-            // ++ and -- change x in place rather than returning a new value.
-            MultiID.RAdd1SI(1, x);
-            return x;
+            // ++ and -- return a new value, so that other references to x keep the old one.
+            return x + 1;
         }
 
         public static MultiSI operator --(MultiSI x)
         {
-            MultiID.RAdd1SI(-1, x);
-            return x;
+            return x - 1;
         }
 
 
 
         public override bool Equals(object o)
         {
-            return true;
+            return o is MultiSI y && MultiID.CompSI(y, this) == 0;
         }
         public override int GetHashCode()
         {

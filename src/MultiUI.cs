@@ -90,7 +90,7 @@ namespace MyNamespace
         /// </summary>
         public override bool Equals(object o)
         {
-            return true;
+            return ReferenceEquals(this, o);
         }
         public override int GetHashCode()
         {

@@ -5613,6 +5613,7 @@ public partial class XMCalLst
 				System.Math.DivRem(r + c, 2, out i); //odd c+r means S becomes -S
 				if (i == 1) MultiFD.ChSF(z.E[c, r]);
 		    }
+		Common.LDelete(mI);
 		return z;
     }
 

@@ -671,7 +671,7 @@ namespace MyNamespace {
             Expand();
             // The double result enters the multiprecision number through its 16-digit decimal
             // text, so only about double precision is meaningful.
-            MultiFD.ValueF10(dR.ToString("E15"), out hardware, R);
+            MultiFD.ValueF10(dR.ToString("E15", System.Globalization.CultureInfo.InvariantCulture), out hardware, R);
             Calc.SetToN(R, zI);
             MultiFD.expanded = Save;
             Calc.fMC = SaveMC;

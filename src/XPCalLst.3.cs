@@ -702,7 +702,7 @@ namespace MyNamespace
 				}
 			}
 
-			string sg = g.ToString();
+			string sg = g.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			int j;
 
 			MultiFD.ValueF10(sg, out j, Common.nList[zI]);

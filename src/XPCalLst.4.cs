@@ -147,11 +147,9 @@ namespace MyNamespace
 		public static void SSinN (MultiF x, int zI)
 		{
 			// For an exponent this far below zero, sin x equals x to working precision, so x is
-			// returned as is. In degree mode it is still converted to radians.
+			// returned as is. MSinN has already converted it to radians.
 			if (x.C < -715860649) {
 				Calc.SetToN (x, zI);
-				if (Calc.degMode)
-					RToRadN (zI);
 				return;
 			}
 			int expN;
@@ -554,10 +552,9 @@ namespace MyNamespace
 		/// </summary>
 		public static void SATanN (MultiF x, int zI)
 		{
+			// MATanN converts the result to degrees.
 			if (x.C < -715860649) {
 				Calc.SetToN (x, zI);
-				if (Calc.degMode)
-					RToDegN (zI);
 				return;
 			}
 			int expN;

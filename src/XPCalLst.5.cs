@@ -244,6 +244,7 @@ namespace MyNamespace
                 MultiFD.DoneF(q);
                 MultiFD.DoneF(p);
                 MultiFD.DoneF(f);
+                MultiFD.DoneF(k);
             }
             MultiFD.DoneF(n);
             MultiFD.DoneF(b);

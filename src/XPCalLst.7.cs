@@ -52,7 +52,7 @@ namespace MyNamespace {
 			else
 				y = 1 + (int)Math.Round((double)(Calc.fMC - MultiFD.fTn) * MultiID.muDMax
 					/ Math.Log10((double)MultiID.baseO));
-			y = Math.Min(y, MultiID.maxDis);
+			if (outB != null) y = Math.Min(y, MultiID.maxDis);
 			y = Math.Max(y, 2);
 			do {
 				MultiFD.RMul1F(MultiID.baseO, p2);

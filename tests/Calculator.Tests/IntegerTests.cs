@@ -93,6 +93,7 @@ namespace Calculator.Tests
             MultiSI a = SI("-100000000000000000"), b = SI("-99999999999999999");
             Assert.True(a < b); Assert.True(b > a); Assert.True(b >= SI("-99999999999999999")); Assert.True(a != b);
             Assert.True(SI("0") == SI("-0"));
+            Assert.False(a.Equals(b)); Assert.True(b.Equals(SI("-99999999999999999")));
             MultiSI z = new MultiSI(MultiID.sdInDbl);
             Assert.True((z & int.MinValue) == int.MinValue);
             Assert.True((z & long.MinValue) == long.MinValue);

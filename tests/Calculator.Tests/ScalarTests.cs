@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using MyNamespace;
 using Xunit;
@@ -57,6 +59,11 @@ namespace Calculator.Tests
             Near("1.2599210498948731647672106072782283505702514647015", N(z));
             XPCalLst.CuRootN(F("-27"), z);
             Near("-3.0000000000000000000000000000000000000000000000000", N(z));
+            // ++ and -- give a new value: another reference keeps the old one, as postfix does.
+            MultiF p = F("5"), q = p, r = p++;
+            Exact("5", q); Exact("5", r); Exact("6", p);
+            r = p--; Exact("6", r); Exact("5", p);
+            Assert.True(p.Equals(q)); Assert.False(p.Equals(F("6")));
         }
 
         [Fact]
@@ -144,6 +151,15 @@ namespace Calculator.Tests
             XPCalLst.Lerch2(F("0.5"), F("2"), F("1"), false, z);
             Near("1.1644810529300250118053126403193602174883969496123", N(z));
             XPCalLst.EiN(F("1"), z); Near("1.8951178163559367554665209343316342690170605817327", N(z));
+            // Results that pass through a double's text do not depend on the decimal comma.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                XPCalLst.Lerch1(F("0.5"), F("2"), F("1"), false, z); Near("1.16448105293002", N(z));
+                XPCalLst.GamNF1(F("2.5"), z); Near("1.32934038817913", N(z));
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -182,6 +198,11 @@ namespace Calculator.Tests
         {
             XPCalLst.FacN(F("30"), z, false, 0);
             Assert.Equal("2.65252,85981,21910,58636,30848E+32 (26) [26]", Out(N(z)));
+            // A one-word number two words below the point: the word after the point is zeros,
+            // whatever the array holds past the number's length.
+            MultiF s = F("0.0000000000000001");
+            s.V[1] = 7;
+            Assert.Equal("0.00000,00000,00000,1", Out(s));
             MultiID.baseO = 16;
             Assert.StartsWith("BEBC200.8 (Base 16)", Out(F("200000000.5")).Replace(",", ""));
         }

@@ -114,6 +114,13 @@ namespace Calculator.Tests
             Assert.Equal(1, p.Cs);
             for (int i = 0; i < 3; i++)
                 Exact((10 * (i + 1)).ToString(), p.E[i, 0]);
+            // x - x zeroes the caller's matrix when the same object is passed twice.
+            MultiMD.SubM(p, p, c);
+            MultiMD.RSubM(p, p);
+            for (int i = 0; i < 3; i++)
+            {
+                Exact("0", c.E[i, 0]); Exact("0", p.E[i, 0]);
+            }
             MultiMD.Matrix(Calc.fMC, 2, 2, out v);
             XMCalLst.InvN(v, z);
             Assert.True(MultiID.muErr);
