@@ -5,7 +5,7 @@ using System.IO;
 namespace MyNamespace
 {
     /// <summary>
-    /// The interpreter: runs what the user types and the code files (commands.md §3).
+    /// The interpreter: runs what the user types and the code files.
     /// </summary>
     public partial class Calc
     {
@@ -608,7 +608,7 @@ namespace MyNamespace
         }
 
         /// <summary>
-        /// The user functions of commands.md §2, by name without regard to case.
+        /// The user functions, by name without regard to case.
         /// </summary>
         static void MakeTable()
         {
