@@ -160,7 +160,7 @@ public partial class XMCalLst
                     Common.LDelete(tI);
                     return;
                 }
-                XPCalLst.SetToNM((MultiF)Common.nList[tI], Common.nList[zI].E[r, c]);
+                XPCalLst.SetToNM(Common.nList[tI], Common.nList[zI].E[r, c]);
             }
         }
         Common.LDelete(tI);
@@ -2436,7 +2436,7 @@ public partial class XMCalLst
 		Common.InitNAdd(1, "FacF-zI", out tI);
 		XPCalLst.FacSN(x, tI, false, 0);
 		MultiF z=new MultiF(Calc.fMC);
-		XPCalLst.SetToNM((MultiF)Common.nList[tI], z);
+		XPCalLst.SetToNM(Common.nList[tI], z);
 		Common.LDelete(tI);
 		return z;
 	}
@@ -2925,7 +2925,7 @@ public partial class XMCalLst
 	{
 		if (x.Rs == 0)
 		{
-			 XPCalLst.TanN((MultiF)x, zI);
+			 XPCalLst.TanN(x, zI);
 			 return;
 		}
 		int tI;
