@@ -589,10 +589,8 @@ public partial class XMCalLst
         // Both sizes have to be read before MatrixN overwrites the slot.
         int cs = Common.nList[zI].Cs;
         MatrixN(1, 2, zI);
-        MultiF[,] q = Common.nList[zI].E;
-        q[0, 0] = q[0, 0]& rs;
-        q = Common.nList[zI].E;
-        q[0, 1] = q[0, 1]& cs;
+        Common.nList[zI].E[0, 0] &= rs;
+        Common.nList[zI].E[0, 1] &= cs;
         return;
     }
 
