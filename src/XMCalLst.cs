@@ -2293,7 +2293,7 @@ public partial class XMCalLst
 			MultiMD.ErrNotMatrix();
 			return;
 		}
-		int range = r;
+		int rank = r;
 		bool allZero = true;
 		MultiM rr = new MultiM();
 		RREF(x,rr);
@@ -2306,10 +2306,10 @@ public partial class XMCalLst
 					break;
 				}
 			if (!allZero) break;
-			range--;
+			rank--;
 		}
 		Calc.ClearN(zI);
-		Common.nList[zI].V[0] = range;
+		Common.nList[zI].V[0] = rank;
 	}
 
 	public static MultiF Abs(MultiF x)
@@ -2362,23 +2362,23 @@ public partial class XMCalLst
 		int m=u.Rs;
 		int n=u.Cs;
 		int i, j, k;
-		MultiF itemp=new MultiF(1);
+		MultiF wTemp=new MultiF(1);
 		MultiM col1=new MultiM(1,m,1);
 		MultiM col2=new MultiM(1,n,1);
 		for(j=1;j<n;j++)
 		{
-			XPCalLst.SetToNM(w.E[0,j],itemp);
+			XPCalLst.SetToNM(w.E[0,j],wTemp);
 			for(k=0;k<m;k++) XPCalLst.SetToNM(u.E[k,j],col1.E[k,0]);
 			for(k=0;k<n;k++) XPCalLst.SetToNM(v.E[k,j],col2.E[k,0]);
 			i=j-1;
 			for(;i>=0;i--)
 			{
-				if(w.E[0,i]<=itemp) break;
+				if(w.E[0,i]<=wTemp) break;
 				XPCalLst.SetToNM(w.E[0,i],w.E[0,i+1]);
 				for(k=0;k<m;k++) XPCalLst.SetToNM(u.E[k,i],u.E[k,i+1]);
 				for(k=0;k<n;k++) XPCalLst.SetToNM(v.E[k,i],v.E[k,i+1]);
 			}
-			XPCalLst.SetToNM(itemp,w.E[0,i+1]);
+			XPCalLst.SetToNM(wTemp,w.E[0,i+1]);
 			for(k=0;k<m;k++) XPCalLst.SetToNM(col1.E[k,0],u.E[k,i+1]);
 			for(k=0;k<n;k++) XPCalLst.SetToNM(col2.E[k,0],v.E[k,i+1]);
 		}
@@ -2418,12 +2418,12 @@ public partial class XMCalLst
 		MultiID.mMax=oldmMax;
 		int uI;
 		Common.LFindAdd("MatU", out uI);
-		int xI;
-		Common.LFindAdd("MatW", out xI);
+		int wI;
+		Common.LFindAdd("MatW", out wI);
 		int vI;
 		Common.LFindAdd("MatV", out vI);
 		Calc.SetToN(u, uI);
-		Calc.SetToN(w, xI);
+		Calc.SetToN(w, wI);
 		Calc.SetToN(v, vI);
 		Calc.SetToN(w, zI);
   }
@@ -2790,11 +2790,11 @@ public partial class XMCalLst
 	// @SetFMBN(zI) -- Set fMB avoiding collab. problems.
 	public static void SetFMBN(int zI)
 	{
-		int fZI;
-		Common.LFindAdd("FMB", out fZI);
+		int fMBI;
+		Common.LFindAdd("FMB", out fMBI);
 		// Nothing is copied when zI already is the FMB entry.
-		if (fZI == zI) return;
-		Calc.SetToII(zI, fZI);
+		if (fMBI == zI) return;
+		Calc.SetToII(zI, fMBI);
 	}
 
 	// @ModFMBN(x) -- Change modulus.
