@@ -5844,25 +5844,25 @@ public partial class XMCalLst
 			MultiMD.ErrIncompatible();
 			return;
 		}
-		int xI2;
-		Common.InitNAdd(1, "BinoS-tI", out xI2);
-		int zI2;
-		Common.InitNAdd(1, "BinoS-t2I", out zI2);
+		int zElemI;
+		Common.InitNAdd(1, "BinoS-tI", out zElemI);
+		int xElemI;
+		Common.InitNAdd(1, "BinoS-t2I", out xElemI);
 		for (int r = 0; r < maxRZ; r++)
 			for (int c = 0; c < maxCZ; c++)
 			{
-				// The crossed slot names keep the scalar branch's argument order: the element of
-				// nList[zI] goes first, the element of nList[xI] second.
-				Calc.SetToN(Common.nList[zI].E[r, c], xI2);
-				Calc.SetToN(Common.nList[xI].E[r, c], zI2);
-				XPCalLst.RIntSIN( xI2);
-				XPCalLst.RIntSIN(zI2);
+				// As in the scalar branch, the element of nList[zI] goes first, the element of
+				// nList[xI] second.
+				Calc.SetToN(Common.nList[zI].E[r, c], zElemI);
+				Calc.SetToN(Common.nList[xI].E[r, c], xElemI);
+				XPCalLst.RIntSIN( zElemI);
+				XPCalLst.RIntSIN(xElemI);
 				Common.nList[zI].E[r, c].C = 0;
-				XICommon.BinoS(Common.nList[xI2], Common.nList[zI2], Common.nList[zI].E[r, c]);
+				XICommon.BinoS(Common.nList[zElemI], Common.nList[xElemI], Common.nList[zI].E[r, c]);
 				XPCalLst.NormNM(Common.nList[zI].E[r, c]);
 			}
-		Common.LDelete(zI2);
-		Common.LDelete(xI2);
+		Common.LDelete(xElemI);
+		Common.LDelete(zElemI);
   }
 
 	/// <summary>
