@@ -5367,8 +5367,8 @@ public partial class XMCalLst
 		MultiM p0 = new MultiM(1, p.Rs, 1);
 		MultiM p1 = new MultiM(1, p.Rs - 1, 1);
 		MultiM p2 = new MultiM(1, p.Rs - 2, 1);
-    MultiM psum = new MultiM(2);
-    MultiM psumC = new MultiM(2);
+    MultiM v0 = new MultiM(2);
+    MultiM v1 = new MultiM(2);
 
 		Calc.SetToNM(p, p0);
 		// Derivative of descending coefficients: row n is multiplied by its power, Rs - 1 - n.
@@ -5376,14 +5376,14 @@ public partial class XMCalLst
 		for (n = 0; n < p.Rs - 1; n++)      //take derivative
 			XPCalLst.SetToNM((p.Rs - 1 - n) * p0.E[n, 0], p1.E[n, 0]);
 
-		PolEval(p0, a, psum);
+		PolEval(p0, a, v0);
     // A root exactly at an endpoint makes the count ambiguous. It is reported but does not stop
     // the count.
-    if((MultiF)psum==MultiFD.fZero) MultiID.WriteLn("PolSturmI: PolEval(p, a) = 0.0");
-		PolEval(p1, a, psumC);
+    if((MultiF)v0==MultiFD.fZero) MultiID.WriteLn("PolSturmI: PolEval(p, a) = 0.0");
+		PolEval(p1, a, v1);
 		// A change is counted when S differs between consecutive chain values taken at the same
 		// point.
-		if (psum.S != psumC.S) nch++;
+		if (v0.S != v1.S) nch++;
 
 		for (; p1.Rs > 1;)
 		{
@@ -5391,10 +5391,10 @@ public partial class XMCalLst
 			// The three shifts run in this order so nothing is overwritten before it is read.
 			PolMod(-p0, p1, p2);
 			Calc.SetToNM(p1, p0);
-			Calc.SetToNM(psumC, psum);
+			Calc.SetToNM(v1, v0);
 			Calc.SetToNM(p2, p1);
-			PolEval(p1, a, psumC);
-			if (psum.S != psumC.S) nch++;
+			PolEval(p1, a, v1);
+			if (v0.S != v1.S) nch++;
 		}
 		// A zero last remainder means p and p' share a factor, so p has a repeated root.
 		if (p1.E[0, 0] == MultiFD.fZero)
@@ -5410,19 +5410,19 @@ public partial class XMCalLst
 			XPCalLst.SetToNM((p.Rs - 1 - n) * p0.E[n, 0], p1.E[n, 0]);
 
 
-		PolEval(p0, b, psum);
-    if((MultiF)psum==MultiFD.fZero) MultiID.WriteLn("PolSturmI: PolEval(p, b) = 0.0");
-		PolEval(p1, b, psumC);
-		if (psum.S != psumC.S) nch--;
+		PolEval(p0, b, v0);
+    if((MultiF)v0==MultiFD.fZero) MultiID.WriteLn("PolSturmI: PolEval(p, b) = 0.0");
+		PolEval(p1, b, v1);
+		if (v0.S != v1.S) nch--;
 
 		for (; p1.Rs > 1;)
 		{
 			PolMod(-p0, p1, p2);
 			Calc.SetToNM(p1, p0);
-			Calc.SetToNM(psumC, psum);
+			Calc.SetToNM(v1, v0);
 			Calc.SetToNM(p2, p1);
-			PolEval(p1, b, psumC);
-			if (psum.S != psumC.S) nch--;
+			PolEval(p1, b, v1);
+			if (v0.S != v1.S) nch--;
     }
     // Example: for x² - 1 on [-2, 2) the chain is x² - 1, 2x, 1. At -2 the values 3, -4, 1
     // alternate twice. At 2 the values 3, 4, 1 do not alternate. So z = 2.
