@@ -4857,15 +4857,15 @@ public partial class XMCalLst
 		XPCalLst.Expand();
 		int len = Math.Max(x.Rs, x.Cs);
 		MultiM z = new MultiM(Calc.fMC, len, len);
-		MultiF cnt = new MultiF(1);
+		MultiF power = new MultiF(1);
 		if (x.Rs == 1)
 		{
 			// z[r, c] = x_r ^ c, so column 0 is all ones. Example: [2, 3] gives [[1, 2], [1, 3]].
 			for (int r = 0; r < len; r++)
 			    for (int c = 0; c < len; c++)
 				{
-					cnt &= c;
-          XPCalLst.PowNF(x.E[0, r], cnt, z.E[r,c]);
+					power &= c;
+          XPCalLst.PowNF(x.E[0, r], power, z.E[r,c]);
 			    }
 		}
 		else
@@ -4873,8 +4873,8 @@ public partial class XMCalLst
 			for (int r = 0; r < len; r++)
 			    for (int c = 0; c < len; c++)
 				{
-					cnt &= c;
-          XPCalLst.PowNF(x.E[r, 0],cnt,z.E[r,c]);
+					power &= c;
+          XPCalLst.PowNF(x.E[r, 0],power,z.E[r,c]);
 			    }
 		}
 		Calc.SetToN(z, zI);
@@ -4916,9 +4916,9 @@ public partial class XMCalLst
 		int zRoot2I;
 		Common.LFindAdd("X2", out zRoot2I);
 		for (int r = 0; r < a.Rs; r++)
-			for (int ccc = 0; ccc < a.Cs; ccc++)
+			for (int col = 0; col < a.Cs; col++)
 			{
-				XPCalLst.QuadRoot(a.E[r, ccc], b.E[r, ccc], c.E[r, ccc], tI);
+				XPCalLst.QuadRoot(a.E[r, col], b.E[r, col], c.E[r, col], tI);
 				if (MultiID.muErr)
 				{
 					Common.LDelete(tRoot2I);
@@ -4926,8 +4926,8 @@ public partial class XMCalLst
 					Common.LDelete(tI);
 					return;
 				}
-				XPCalLst.SetToNM(Common.nList[zRoot1I], Common.nList[tRoot1I].E[r, ccc]);
-				XPCalLst.SetToNM(Common.nList[zRoot2I], Common.nList[tRoot2I].E[r, ccc]);
+				XPCalLst.SetToNM(Common.nList[zRoot1I], Common.nList[tRoot1I].E[r, col]);
+				XPCalLst.SetToNM(Common.nList[zRoot2I], Common.nList[tRoot2I].E[r, col]);
 			}
 		Calc.SetToII(tRoot1I, zRoot1I);
 		Calc.SetToII(tRoot2I, zRoot2I);
@@ -5242,8 +5242,8 @@ public partial class XMCalLst
 		// Horner's rule at expanded precision, highest power first. Example: [1, -3, 2] at 5 gives
 		// (1·5 - 3)·5 + 2 = 12.
 		res&=p.E[0,0];
-		for(int sd=1;sd<size;sd++)
-      res&=(MultiF)(res*x) +p.E[sd,0];
+		for(int n=1;n<size;n++)
+      res&=(MultiF)(res*x) +p.E[n,0];
 		MultiFD.expanded = oldExpanded;
 		Calc.fMC = oldfMC;
 		MultiID.mMax = oldmMax;
@@ -5743,8 +5743,8 @@ public partial class XMCalLst
 			if (bErr)
 				res &= MultiFD.fZero;
 			else
-				for (int ss = 0; ss < n; ss++)
-					res *= t.E[ss, ss];
+				for (int i = 0; i < n; i++)
+					res *= t.E[i, i];
 		}
 		MultiFD.expanded = oldExpanded;
 		Calc.fMC = oldfMC;
