@@ -64,11 +64,11 @@ namespace MyNamespace
 			}
 		}
 
-		static public bool IsDouble(string sInt32)
+		static public bool IsDouble(string sDouble)
 		{
 			try
 			{
-				double.Parse(sInt32);
+				double.Parse(sDouble);
 				return true;
 			}
 			catch
