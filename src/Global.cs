@@ -191,12 +191,10 @@ namespace MyNamespace
 			author = copyright;
 			address = trademark;
 
-			string strShow;
-			strShow = title;
 			string []list;
 			// pName is the first space-separated word of the title, so "A B" gives "A". An
 			// AssemblyTitle attribute must be present, or title stays null here.
-			list = strShow.Split(new Char[]{' '});
+			list = title.Split(new Char[]{' '});
 			pName = list[0].ToString();
 		} // end GetAssemblyAttributes
  
