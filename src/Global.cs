@@ -195,7 +195,7 @@ namespace MyNamespace
 			// pName is the first space-separated word of the title, so "A B" gives "A". An
 			// AssemblyTitle attribute must be present, or title stays null here.
 			list = title.Split(new Char[]{' '});
-			pName = list[0].ToString();
+			pName = list[0];
 		} // end GetAssemblyAttributes
  
 		/// <summary>
