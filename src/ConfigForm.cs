@@ -1358,7 +1358,7 @@ RunForm.FocusBothUs();
 
     private void buttonSelectFile_Click(object sender, System.EventArgs e)
     {
-      string path = System.Environment.CurrentDirectory.ToString();
+      string path = System.Environment.CurrentDirectory;
 
       // Reset clears what the last use left behind before the new settings are applied.
       openFileDialogConfig.Reset();
@@ -1370,7 +1370,7 @@ RunForm.FocusBothUs();
 
       if ( openFileDialogConfig.ShowDialog() == DialogResult.OK ) 
       {
-        path = openFileDialogConfig.FileName.ToString(); // Full file name
+        path = openFileDialogConfig.FileName; // Full file name
         // Splits the full name at the last backslash (or slash, on Linux) into folder and short
         // name. For example, C:\A\B\n.XMC gives C:\A\B and n.XMC.
         int i = path.LastIndexOfAny(new char[] {'\\', '/'});
@@ -2230,7 +2230,7 @@ RunForm.FocusBothUs();
     private void timerConfig_Tick()
     {
       labelSelectedFile.Text = "Selected file: " + Common.selectFile;
-      labelFilePath.Text = "File path: " + System.Environment.CurrentDirectory.ToString();
+      labelFilePath.Text = "File path: " + System.Environment.CurrentDirectory;
 
       DisplayAllowFHT();
       DisplayAutoD();
