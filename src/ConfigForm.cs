@@ -1614,10 +1614,10 @@ RunForm.FocusBothUs();
 
 	private void DisplayFMB()
 	{
-		int isFMB;
+		int fMBI;
 		// LFind gives 0 when no FMB entry exists, and the box then shows the hint instead.
-		Common.LFind("FMB", out isFMB);
-		if (isFMB == 0)
+		Common.LFind("FMB", out fMBI);
+		if (fMBI == 0)
 		{
 			richTextBoxFMB.Text = "<Not set, use % to set it.>";
 		}
@@ -1625,7 +1625,7 @@ RunForm.FocusBothUs();
 		{
 			int t=0;
 			richTextBoxFMB.Text = "";
-			Calc.WriteNV(richTextBoxFMB, null, Common.nList[isFMB], ref t, 54);
+			Calc.WriteNV(richTextBoxFMB, null, Common.nList[fMBI], ref t, 54);
 		}
 	}
 		
