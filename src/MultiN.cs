@@ -37,7 +37,7 @@ namespace MyNamespace
 		{
 			// Assignment is routed through Calc.SetToNM on the MultiM view, and left is returned
 			// so the result keeps its name.
-			Calc.SetToNM (right, (MultiM)left);
+			Calc.SetToNM (right, left);
 			
 			return left;
 		}
