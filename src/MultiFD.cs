@@ -457,7 +457,7 @@ namespace MyNamespace
         {
         // In other bases the fraction is read to at least fMC words, estimated from its length
         // times log10 of the base.
-        ii = (int) Math.Max( 2 + (st.Length * Math.Log10((double) MultiID.baseI))/(MultiID.muDMax), Calc.fMC);
+        ii = (int) Math.Max( 2 + (st.Length * Math.Log10(MultiID.baseI))/(MultiID.muDMax), Calc.fMC);
         ReSizeF(ii,pow);
         }
         MultiID.ValueSI(st,out jj,pow);
@@ -533,8 +533,8 @@ namespace MyNamespace
           // Floor keeps the remainder in 0..muDMax-1, even for negative exponents. Worked with 4
           // digits per word and E-5: shift by -2 words and multiply by 1000, since 10^3 × 10^-8 =
           // 10^-5.
-          decimal dec = Math.Floor(d/(decimal)MultiID.muDMax);
-          dec += (decimal)z.C;
+          decimal dec = Math.Floor(d/MultiID.muDMax);
+          dec += z.C;
           if (dec > Int64.MaxValue)
           {
              MultiID.MuWriteErr("Floating Value overflow, continuing...");
@@ -550,7 +550,7 @@ namespace MyNamespace
              return;
           }
           z.C = (long) dec;
-          ii = (int) (d - Math.Floor(d/(decimal)MultiID.muDMax)*(decimal)MultiID.muDMax);
+          ii = (int) (d - Math.Floor(d/MultiID.muDMax)*MultiID.muDMax);
           int ip = 1;
           for (jj=1; jj<=ii; jj++) ip *=10;
           RMul1F(ip,z);
@@ -679,7 +679,7 @@ NormF(z);
  db = 0;
  for (int j = z.N-1; j >= 0; j--)
         {
-        d = Math.Pow((double) MultiID.baseM, (double) (j+z.C));
+        d = Math.Pow(MultiID.baseM, j+z.C);
         db += z.V[j]*d;
         }
         if (z.S) db = -db;
@@ -1193,7 +1193,7 @@ NormF(z);
 
         public static void MulFastF(MultiF x, MultiF y, MultiF z)	//multiply MultiF 'x' by MultiF 'y' and obtain MultiF result 'z'
 {
-        decimal cx = (decimal)x.C + (decimal)y.C;
+        decimal cx = (decimal)x.C + y.C;
         int mB = MultiID.mMax;
 
         // Raised so the full x.N+y.N word product can be held, and restored right after.
@@ -1210,14 +1210,14 @@ NormF(z);
         NormF(z);
         // The product's exponent is the sum of both exponents plus whatever normalising added to
         // z.C.
-        cx += (decimal)z.C;
+        cx += z.C;
 
-        if (cx > (decimal)Int64.MaxValue)
+        if (cx > Int64.MaxValue)
         {
          ClearF(z);
          MultiID.MuWriteErr("Floating multiply overflow, continuing...");
         }
-        else if (cx < (decimal)-Int64.MaxValue)
+        else if (cx < -Int64.MaxValue)
         {
          ClearF(z);
          MultiID.MuWriteErr("Floating multiply underflow, continuing...");
@@ -1267,7 +1267,7 @@ NormF(z);
             {
                 // A word product plus an accumulated word and a carry fits in a long. The carry is
                 // whatever exceeds one word.
-                dl1 = (Int64) (Math.BigMul(Mx.V[j], My.V[k]) + MTemp.V[t1] + t2);
+                dl1 = Math.BigMul(Mx.V[j], My.V[k]) + MTemp.V[t1] + t2;
                 t2 = (int) (dl1 / MultiID.baseML);
                 MTemp.V[t1] = (int) (dl1 - Math.BigMul(t2, MultiID.baseM));
                 t1++;
@@ -1290,12 +1290,12 @@ NormF(z);
         MTemp.N = t1;
         if (t2 != 0) MTemp.N += 1;
         decimal cx = (decimal)Mx.C + My.C + g;
-        if (cx > (decimal)Int64.MaxValue)
+        if (cx > Int64.MaxValue)
         {
          ClearF(MTemp);
          MultiID.MuWriteErr("Floating multiply overflow, continuing...");
         }
-        else if (cx < (decimal)-Int64.MaxValue)
+        else if (cx < -Int64.MaxValue)
         {
          ClearF(MTemp);
          MultiID.MuWriteErr("Floating multiply underflow, continuing...");
