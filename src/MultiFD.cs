@@ -423,7 +423,7 @@ namespace MyNamespace
         public static void ValueF(String st, out int i, MultiF z)	//convert the string 'st' into MultiF 'z'. 'i' is the number of characters read in 'st'.
 {
         MultiF pow;
-        MultiF one;
+        MultiF radix;
         string maxDig = MultiID.MaxDig(MultiID.baseI);
         char c, uc;
         decimal d;
@@ -444,7 +444,7 @@ namespace MyNamespace
         }
         if (st.Length < 2) return;		//no scope for decimal part >> return
         pow = new MultiF();
-        one = new MultiF(1);
+        radix = new MultiF(1);
         c = st[0]; uc = Char.ToUpper(st[1]);
 	if ((c == '.')&&(uc>='0')&& uc <=maxDig[0]&& ((uc <= '9') || (uc >= 'A')))	//check it is a decimal point followed by a decimal digit
         {
@@ -479,21 +479,21 @@ namespace MyNamespace
          int ip = 1;
          for (ii=1; ii<=d; ii++) ip *=10;
          MultiID.RMul1SI(ip,pow);
-         DoneF(one);
+         DoneF(radix);
         }
         else
         {
          // In other bases the fraction is the digits read as an integer, divided by base^d.
          pow.C = 0;
-         SetTo1F(MultiID.baseI,one);
-         MultiF two = new MultiF(1);
-         SetTo1F((int) d,two);
-         MultiF three= new MultiF(1);
-         XPCalLst.PowNF(one,two,three);
-         RDivF(three,pow);
-         DoneF(three);
-         DoneF(two);
-         DoneF(one);
+         SetTo1F(MultiID.baseI,radix);
+         MultiF digCount = new MultiF(1);
+         SetTo1F((int) d,digCount);
+         MultiF radixPow= new MultiF(1);
+         XPCalLst.PowNF(radix,digCount,radixPow);
+         RDivF(radixPow,pow);
+         DoneF(radixPow);
+         DoneF(digCount);
+         DoneF(radix);
         }
         pow.S = sign;
         RAddF(pow,z);
@@ -558,12 +558,12 @@ namespace MyNamespace
         else
         {
          // In other bases the value is multiplied by base^exponent.
-         SetTo1F(MultiID.baseI,one);
-         MultiF two = new MultiF(1);
-         XPCalLst.PowNF(one,pow,two);
-         RMulF(two,z);
-         DoneF(two);
-         DoneF(one);
+         SetTo1F(MultiID.baseI,radix);
+         MultiF radixPow = new MultiF(1);
+         XPCalLst.PowNF(radix,pow,radixPow);
+         RMulF(radixPow,z);
+         DoneF(radixPow);
+         DoneF(radix);
          DoneF(pow);
         }
         }
