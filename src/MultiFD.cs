@@ -1381,7 +1381,7 @@ SqRootF(x,MTemp,0,z);
 {
         MultiF MT1;
         int i,j,k,oldMC;
-        int oldC = 0;
+        int oldM = 0;
         long dl0;
 
         if (x.S)
@@ -1400,7 +1400,7 @@ SqRootF(x,MTemp,0,z);
         // stored. When z is x it is left intact, because x is still being read.
         if (!Object.ReferenceEquals(x, z))
         {
-         oldC = z.M;
+         oldM = z.M;
          ReSizeF(1, z);
         }
         MT1 = new MultiF(1);
@@ -1446,7 +1446,7 @@ SqRootF(x,MTemp,0,z);
         MT1.V = null;
         Calc.fMC = oldMC;
         ReSizeF(1, s1);
-        if (!Object.ReferenceEquals(x, z)) ReSizeF(oldC, z);
+        if (!Object.ReferenceEquals(x, z)) ReSizeF(oldM, z);
         SetToF(s12, z);
         }
         else
@@ -1457,7 +1457,7 @@ SqRootF(x,MTemp,0,z);
         if (((j - x.N) - x.C)%2 != 0) j--;
         if (!Object.ReferenceEquals(x, z))
         {
-         oldC = z.M;
+         oldM = z.M;
          ReSizeF(1, z);
         }
         // Rounding is off for this copy so the integer root sees x's digits unrounded.
@@ -1473,7 +1473,7 @@ SqRootF(x,MTemp,0,z);
         NormF(mT1);
         if (ZTestF(mT1))
         {
-         if (!Object.ReferenceEquals(x, z)) ReSizeF(oldC, z);
+         if (!Object.ReferenceEquals(x, z)) ReSizeF(oldM, z);
          ClearF(z);
          return;
         }
@@ -1487,7 +1487,7 @@ SqRootF(x,MTemp,0,z);
         RAddF(mT1, mT2);
         Calc.fMC = oldMC;
         ReSizeF(1, mT1);
-        if (!Object.ReferenceEquals(x, z)) ReSizeF(oldC, z);
+        if (!Object.ReferenceEquals(x, z)) ReSizeF(oldM, z);
         SetToF(mT2, z);
         }
 }
