@@ -1160,14 +1160,14 @@ NormF(z);
 
         public static void MulF(MultiF x, MultiF y, MultiF z)	//multiply MultiF 'x' by MultiF 'y' and obtain MultiF result 'z'
 {
-        bool tr;
+        bool useSlow;
         double tPre, tFHT;
         int h, k;
 
         if (!MultiID.allowFHT)
-            tr = true;
+            useSlow = true;
         else if (MultiID.forceFHT)
-            tr = false;
+            useSlow = false;
         else
         {
             int m = x.N; int n = y.N;
@@ -1176,16 +1176,16 @@ NormF(z);
             // schoolbook multiply is used. Otherwise m*n is compared with the FHT cost estimate
             // from FHTnLdn.
             if ((tPre < 3387.25) || (m <= 2) || (n <= 2))
-              tr = true;
+              useSlow = true;
         else
         {
             XIMult.FHTnLdn(m, n, out h, out k);
             h /= 2;
             tFHT = ((double) 9*h)*(k-1);
-            tr = tPre < tFHT;
+            useSlow = tPre < tFHT;
         }
         }
-        if (tr)
+        if (useSlow)
             MulSlowF(x, y, z);
         else
             MulFastF(x, y, z);
