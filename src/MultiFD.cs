@@ -687,10 +687,10 @@ NormF(z);
 
         public static void GetDbInF(out double db, double low, double high, MultiF z)	//check MultiF 'z' is within 'low' and 'high'
 {									                                                //return adjusted double value
-long tbD;
- tbD = z.N + z.C;
+long topExp;
+ topExp = z.N + z.C;
  // A top word exponent of 5 or more is saturated to low or high by sign, without converting.
- if (tbD >= 5)
+ if (topExp >= 5)
 	{
 	if(z.S) db = low;
 	else db = high;
