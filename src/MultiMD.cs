@@ -540,7 +540,7 @@ namespace MyNamespace
 
             if (x.Rs == 0)
             {
-                MultiFD.WriteF(outB, outF, (MultiF)x, ref tot, width);
+                MultiFD.WriteF(outB, outF, x, ref tot, width);
                 return;
             }
 
@@ -749,7 +749,7 @@ namespace MyNamespace
         // SqRootM
         public static void SqRootM(MultiM x, MultiM z)
         {
-            MultiFD.SqRootF((MultiF)x, (MultiF)z);
+            MultiFD.SqRootF(x, z);
         }
 
         // RSqRtM
@@ -1326,7 +1326,7 @@ namespace MyNamespace
             // left out of the length. The angle is then reduced modulo a full turn, 360 or 2 pi.
             // On a zero axis, z gets x with its angle part zeroed.
             q &= x;
-            q.E[3, 0] &= (MultiF)mZero;
+            q.E[3, 0] &= mZero;
             NormV(q, denom);
 
             if (denom != mZero)
