@@ -1076,7 +1076,7 @@ namespace MyNamespace
             int fSave, mSave;
             MultiF r;
             MultiM y;
-            int hx, piPtr;
+            int tI, piPtr;
 
             if (x.Rs != 4 || x.Cs != 1 || z.Rs != 4 || z.Cs != 1)
             {
@@ -1098,8 +1098,8 @@ namespace MyNamespace
             if (r > MultiFD.fOne)
                 r &= MultiFD.fOne;
 
-            Common.InitNAdd(1, "QToR-tI", out hx);
-            XPCalLst.ASinN(r, hx);
+            Common.InitNAdd(1, "QToR-tI", out tI);
+            XPCalLst.ASinN(r, tI);
 
             // Arcsine only gives half-angles up to a quarter turn. A negative scalar part means
             // the half-angle is past that, so it is replaced by half a turn minus it, using 180 in
@@ -1107,11 +1107,11 @@ namespace MyNamespace
             if (x.E[3, 0].S)
             {
                 if (Calc.degMode)
-                    XPCalLst.AddN(180 * MultiFD.fOne, -(MultiM)Common.nList[hx], hx);
+                    XPCalLst.AddN(180 * MultiFD.fOne, -(MultiM)Common.nList[tI], tI);
                 else
                 {
                     piPtr = XPCalLst.GetPiPtr();
-                    XPCalLst.AddN(Common.nList[piPtr], -(MultiM)Common.nList[hx], hx);
+                    XPCalLst.AddN(Common.nList[piPtr], -(MultiM)Common.nList[tI], tI);
                 }
             }
 
@@ -1132,8 +1132,8 @@ namespace MyNamespace
 
             // The list entry holds the half-angle, so it is doubled to give the rotation angle;
             // the temporary entry is then released.
-            z.E[3, 0] &= (MultiF)Common.nList[hx] * MultiFD.fTwo;
-            Common.LDelete(hx);
+            z.E[3, 0] &= (MultiF)Common.nList[tI] * MultiFD.fTwo;
+            Common.LDelete(tI);
 
             MultiFD.expanded = expSave;
             Calc.fMC = fSave;
@@ -1146,7 +1146,7 @@ namespace MyNamespace
             bool expSave;
             int fSave, mSave;
             MultiF r;
-            int hx;
+            int tI;
 
             if (x.Rs != 4 || x.Cs != 1 || z.Rs != 4 || z.Cs != 1)
             {
@@ -1158,18 +1158,18 @@ namespace MyNamespace
             mSave = MultiID.mMax;
             XPCalLst.Expand();
             r = new MultiF(Calc.fMC);
-            Common.InitNAdd(1, "RToQ-tI", out hx);
+            Common.InitNAdd(1, "RToQ-tI", out tI);
             // The fourth component holds the angle. The vector part is the axis times sin(angle/2)
             // and the scalar part is cos(angle/2); for example, 180 degrees about (0,0,1) gives
             // (0,0,1,0). The axis is not normalised here.
             r &= x.E[3, 0] / MultiFD.fTwo;
-            XPCalLst.SinN(r, hx);
-            z.E[0, 0] &= (MultiF)Common.nList[hx] * x.E[0, 0];
-            z.E[1, 0] &= (MultiF)Common.nList[hx] * x.E[1, 0];
-            z.E[2, 0] &= (MultiF)Common.nList[hx] * x.E[2, 0];
-            XPCalLst.CosN(r, hx);
-            z.E[3, 0] &= (MultiF)Common.nList[hx];
-            Common.LDelete(hx);
+            XPCalLst.SinN(r, tI);
+            z.E[0, 0] &= (MultiF)Common.nList[tI] * x.E[0, 0];
+            z.E[1, 0] &= (MultiF)Common.nList[tI] * x.E[1, 0];
+            z.E[2, 0] &= (MultiF)Common.nList[tI] * x.E[2, 0];
+            XPCalLst.CosN(r, tI);
+            z.E[3, 0] &= (MultiF)Common.nList[tI];
+            Common.LDelete(tI);
             MultiFD.expanded = expSave;
             Calc.fMC = fSave;
             MultiID.mMax = mSave;
