@@ -934,7 +934,7 @@ namespace MyNamespace
             bool expSave;
             int fSave, mSave;
             MultiF a, b, c, d;
-            int hx;
+            int iMax;
 
             if (x.Rs != 3 || x.Cs != 3 || z.Rs != 4 || z.Cs != 1)
             {
@@ -968,21 +968,21 @@ namespace MyNamespace
 
             // Pick the largest of the four sums, each of which is four times the square of one
             // component, and divide by it below. This keeps the divisor away from zero; for the
-            // identity matrix d is 4 and a, b, c are 0, so hx becomes 3.
-            hx = 0;
+            // identity matrix d is 4 and a, b, c are 0, so iMax becomes 3.
+            iMax = 0;
             if (a < b)
             {
-                hx = 1; a &= b;
+                iMax = 1; a &= b;
             }
 
             if (a < c )
             {
-                hx = 2; a &= c;
+                iMax = 2; a &= c;
             }
 
             if (a < d)
             {
-                hx = 3; a &= d;
+                iMax = 3; a &= d;
             }
 
             // After the square root, a holds twice the largest component. b is that component
@@ -993,7 +993,7 @@ namespace MyNamespace
             b &= a / MultiFD.fTwo;
             c &= a * MultiFD.fTwo;
 
-            if (hx == 0)
+            if (iMax == 0)
             {
                 z.E[0, 0] &= b;
                 z.E[1, 0] &= (x.E[0, 1] + x.E[1, 0]) / c;
@@ -1001,7 +1001,7 @@ namespace MyNamespace
                 z.E[3, 0] &= (x.E[1, 2] - x.E[2, 1]) / c;
             }
 
-            if (hx == 1)
+            if (iMax == 1)
             {
                 z.E[0, 0] &= (x.E[0, 1] + x.E[1, 0]) / c;
                 z.E[1, 0] &= b;
@@ -1009,7 +1009,7 @@ namespace MyNamespace
                 z.E[3, 0] &= (x.E[2, 0] - x.E[0, 2]) / c;
             }
 
-            if (hx == 2)
+            if (iMax == 2)
             {
                 z.E[0, 0] &= (x.E[2, 0] + x.E[0, 2]) / c;
                 z.E[1, 0] &= (x.E[1, 2] + x.E[2, 1]) / c;
@@ -1017,7 +1017,7 @@ namespace MyNamespace
                 z.E[3, 0] &= (x.E[0, 1] - x.E[1, 0]) / c;
             }
 
-            if (hx == 3)
+            if (iMax == 3)
             {
                 z.E[0, 0] &= (x.E[1, 2] - x.E[2, 1]) / c;
                 z.E[1, 0] &= (x.E[2, 0] - x.E[0, 2]) / c;
@@ -1025,7 +1025,7 @@ namespace MyNamespace
                 z.E[3, 0] &= b;
             }
 
-            // The four branches can return q or -q depending on hx, so fold the result to one
+            // The four branches can return q or -q depending on iMax, so fold the result to one
             // sign.
             PrinQ(z, z);
             MultiFD.expanded = expSave;
