@@ -10,7 +10,7 @@ namespace MyNamespace {
 
         // quartic inverse root
 		public static void QuRtIvF(MultiF x, MultiF z) {
-			int t, p, n;
+			int t, p, fSave;
 
             int c = 0;
 
@@ -42,7 +42,7 @@ namespace MyNamespace {
 				// use quintic with working precision progression 7, 13, 25 ...
 				MultiF wl = new MultiF(1);
 				MultiF t4 = new MultiF(t);
-                n = Calc.fMC;
+                fSave = Calc.fMC;
                 int p14 = 7;
                 // The recursive call runs with fMC = 9, so it lands in the direct branch and
                 // returns a seed good to about 7 units.
@@ -82,7 +82,7 @@ namespace MyNamespace {
 				wl.V = null; // free working space 
 				// fMC is global state; it must be restored before returning or callers run at the
 				// wrong precision.
-				Calc.fMC = n; // restore original active length
+				Calc.fMC = fSave; // restore original active length
                 MultiFD.ReSizeF(1, t4); // free working space
 			}
 			else {
@@ -103,7 +103,7 @@ namespace MyNamespace {
 		public static void SqRtIvF(MultiF x, MultiF z) {
 			// Same layout as QuRtIvF, but the Newton step uses 1 - x*w^2 divided by 2, converging
 			// to 1/sqrt(x).
-			int t, p, n;
+			int t, p, fSave;
             int c = 0;
             t = System.Math.Min(z.M, Calc.fMC) + 1;
 			// count for not-yet-finished last step and add to size of working area
@@ -123,7 +123,7 @@ namespace MyNamespace {
 				// use quintic with working precision progression 7, 13, 25 ...
 				MultiF wl = new MultiF(1);
 				MultiF t3 = new MultiF(t);
-                n = Calc.fMC;
+                fSave = Calc.fMC;
                 int p14 = 7;
                 Calc.fMC = p14 + 2;
                 // With fMC = 9 the recursive call takes the direct branch and gives the seed for
@@ -157,7 +157,7 @@ namespace MyNamespace {
 					MultiFD.RAddF(t3, w);
 				}
 				wl.V = null; // free working space 
-				Calc.fMC = n; // restore original active length
+				Calc.fMC = fSave; // restore original active length
                 MultiFD.ReSizeF(1, t3); // free working space
 			}
 			else {
