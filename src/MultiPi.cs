@@ -237,8 +237,7 @@ namespace MyNamespace {
 				MultiFD.SetTo1F(1, a);
 				MultiFD.DivF(a, x, x);
 				MultiID.WriteLn2("  All done computing Pi");
-				double tim2 = MultiID.TimerF();
-				double dT = tim2 - tim1;
+				double dT = MultiID.TimerF() - tim1;
 				s = string.Format("PiAa, DT = {0:0.00} sec.  ", dT);
 				MultiID.WriteTDLn(s);
 			}
@@ -320,8 +319,7 @@ namespace MyNamespace {
 				MultiFD.SetTo1F(1, a);
 				MultiFD.DivF(a, x, x);
                 MultiID.WriteLn2("  All done computing Pi");
-                double tim2 = MultiID.TimerF();
-                double dT = tim2 - tim1;
+                double dT = MultiID.TimerF() - tim1;
                 s = string.Format("PiAb, DT = {0:0.00} sec.  ", dT);
                 MultiID.WriteTDLn(s);
 			}
@@ -410,8 +408,7 @@ namespace MyNamespace {
 				MultiFD.ValueF10("0.25", out i, R);
 				MultiFD.RMulF(R, x);
                 MultiID.WriteLn2("  All done computing Pi");
-                double tim2 = MultiID.TimerF();
-                double dT = tim2 - tim1;
+                double dT = MultiID.TimerF() - tim1;
                 s = string.Format("PiGL, DT = {0:0.00} sec.  ", dT);
                 MultiID.WriteTDLn(s);
 			}
@@ -515,8 +512,7 @@ namespace MyNamespace {
 				MultiFD.Mul1F(a, 2, a); // a *= 2;
 				MultiFD.DivF(a, t, x); // x = a / t;
                 MultiID.WriteLn2("  All done computing Pi");
-                double tim2 = MultiID.TimerF();
-                double dT = tim2 - tim1;
+                double dT = MultiID.TimerF() - tim1;
                 s = string.Format("PiAGM, DT = {0:0.00} sec.  ", dT);
                 MultiID.WriteTDLn(s);
 			}
@@ -698,7 +694,6 @@ namespace MyNamespace {
 		public static void PiCh(MultiF x) {
 			MultiID.timeAtStart = MultiID.TimerF();
 			int k;
-			int ndc = 10;
 			MultiID.WriteLn("Using the Chudnovsky brothers' binary splitting algorithm to compute Pi");
 			MultiFD.ReSizeF(Calc.fMC, fA);
 			MultiFD.ReSizeF(Calc.fMC, fB);
@@ -713,7 +708,7 @@ namespace MyNamespace {
 			int digits = Calc.fMC * MultiID.muDMax;
 			// Each Chudnovsky term adds about 14.18 decimal digits; 32.654... is that figure in
 			// natural-log units, so k = digits*ln10/32.654.
-			k = (int)(digits * System.Math.Log(ndc) / 32.65445004177);
+			k = (int)(digits * System.Math.Log(10) / 32.65445004177);
 			// maxK estimates the total work as k*(log2 k + 1), for the progress percentage only.
 			MultiID.maxK = (int)(k * (System.Math.Log(k) / System.Math.Log(2.0) + 1.0));
 			MultiID.currK = 0;
