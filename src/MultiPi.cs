@@ -713,8 +713,8 @@ namespace MyNamespace {
 			MultiID.maxK = (int)(k * (System.Math.Log(k) / System.Math.Log(2.0) + 1.0));
 			MultiID.currK = 0;
 			MultiID.oldPct = 0.0;
-			MultiF resultA = new MultiF();
-			PiR(0, k + 1, sumT, sumQ, resultA);
+			MultiF noP = new MultiF();
+			PiR(0, k + 1, sumT, sumQ, noP);
 			// Set to the maximum so that the final report always prints 100% even when the weights
 			// fall short of the estimate.
 			MultiID.currK = MultiID.maxK;
