@@ -904,7 +904,7 @@ namespace MyNamespace
 
     public static void LimFac(int fMC)
     {
-      double dFMC = (double)fMC;
+      double dFMC = fMC;
 
       if (dFMC <= 17)
       {
@@ -969,8 +969,8 @@ namespace MyNamespace
 
         // Interpolates geometrically between bracket points: log(limFac) is linear in fMC inside
         // each bracket. At fMC 23 the value is exp(ln 2000 + 6/12 * ln 1.5), about 2449.
-        limFac1 = System.Math.Round(System.Math.Exp((dFMC - dFMCLow) * (System.Math.Log((double)dLimFacHigh) - Math.Log((double)dLimFacLow)) / (dFMCHigh - dFMCLow)
-          + System.Math.Log((double)dLimFacLow)));
+        limFac1 = System.Math.Round(System.Math.Exp((dFMC - dFMCLow) * (System.Math.Log(dLimFacHigh) - Math.Log(dLimFacLow)) / (dFMCHigh - dFMCLow)
+          + System.Math.Log(dLimFacLow)));
 
         // Keeps the limit at the same ceiling used as the factorial bound in Fac2N.
         if (limFac1 > 4.05997830000170589E+18)
@@ -1041,7 +1041,7 @@ namespace MyNamespace
       }
       else
       {
-        MultiF tF = new MultiF((int)x.N);
+        MultiF tF = new MultiF(x.N);
 
         tF &= x;
 
