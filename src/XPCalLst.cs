@@ -203,8 +203,7 @@ namespace MyNamespace
         zC1 = "-";
       }
 
-      System.Decimal aL = Math.Abs(i);
-      g = aL.ToString();
+      g = Math.Abs(i).ToString();
       j = g.Length;
 
       // Inserts a comma every muDpG digits from the right; with muDpG 3, "1234567" becomes
