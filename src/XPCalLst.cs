@@ -487,19 +487,19 @@ namespace MyNamespace
       db = Math.Abs(db);
 
 
-      // Splits the absolute exponent into whole limbs (dec5) and leftover decimal digits (tI64).
-      // With muDMax 8 and exponent 19, dec5 is 2 and tI64 is 3, giving limb 1000 at C 2.
-      decimal dec5 = Decimal.Floor(db / MultiID.muDMax);
+      // Splits the absolute exponent into whole limbs and leftover decimal digits (tI64). With
+      // muDMax 8 and exponent 19, wholeLimbs is 2 and tI64 is 3, giving limb 1000 at C 2.
+      decimal wholeLimbs = Decimal.Floor(db / MultiID.muDMax);
 
-      if (dec5 > System.Int64.MaxValue)
+      if (wholeLimbs > System.Int64.MaxValue)
       {
         // Limb count past the long range is marked so the overflow and underflow tests below catch
         // it.
-        dec5 = 9223372036854775808m;
+        wholeLimbs = 9223372036854775808m;
       }
       else
       {
-        tI64 = (long)(db - dec5 * MultiID.muDMax);
+        tI64 = (long)(db - wholeLimbs * MultiID.muDMax);
       }
 
 
@@ -510,18 +510,18 @@ namespace MyNamespace
       {
 
         // A negative exponent moves one limb further down and stores 10^(8 - tI64) in it. For
-        // 10^-3, C is -1 and the limb is 10^5; an exact limb multiple uses 10^0 in limb -dec5.
-        // This assumes limbs of 8 digits.
+        // 10^-3, C is -1 and the limb is 10^5; an exact limb multiple uses 10^0 in limb
+        // -wholeLimbs. This assumes limbs of 8 digits.
         if (tI64 == 0)
         {
           tI64 = 8;
         }
         else
         {
-          dec5 = dec5 + 1;
+          wholeLimbs = wholeLimbs + 1;
         }
 
-        if (dec5 > System.Int64.MaxValue)
+        if (wholeLimbs > System.Int64.MaxValue)
         {
           MultiFD.ClearF(Common.nList[yI]);
           MultiID.MuWriteErr("Floating multiply underflow, continuing...");
@@ -529,7 +529,7 @@ namespace MyNamespace
         }
         else
         {
-          Common.nList[yI].C = (long)(-dec5);
+          Common.nList[yI].C = (long)(-wholeLimbs);
           Common.nList[yI].V[0] = (int)Math.Pow(10, 8 - tI64);
         }
       }
@@ -537,7 +537,7 @@ namespace MyNamespace
 
       else
       {
-        if (dec5 > System.Int64.MaxValue)
+        if (wholeLimbs > System.Int64.MaxValue)
         {
           MultiFD.ClearF(Common.nList[yI]);
 
@@ -545,7 +545,7 @@ namespace MyNamespace
         }
         else
         {
-          Common.nList[yI].C = (long)dec5;
+          Common.nList[yI].C = (long)wholeLimbs;
           Common.nList[yI].V[0] = (int)(Math.Pow(10, tI64));
         }
       }
@@ -553,8 +553,8 @@ namespace MyNamespace
 
     public static void PowIF(int yI, MultiF b, MultiF p, bool MFlag, int fMBI)
     {
-      int zI;                                               // Case of positive integer exponent
-      int d, tI;
+      int bI;                                               // Case of positive integer exponent
+      int pI, tI;
       bool tB;
 
       bool pSignB = p.S;
@@ -614,19 +614,19 @@ namespace MyNamespace
         else
         {
           tB = false;							// General case of
-          Common.InitNAdd(1, "PowIF-bL", out zI);		// integer to integer exponentiation
+          Common.InitNAdd(1, "PowIF-bL", out bI);		// integer to integer exponentiation
 
-          Calc.SetToN(b, zI);					// base to workspace
-          Common.InitNAdd(1, "PowIF-pL", out d);
-          Calc.SetToN(p, d);					// exponent to workspace
-          Common.nList[d].S = false;				// exponent positive
+          Calc.SetToN(b, bI);					// base to workspace
+          Common.InitNAdd(1, "PowIF-pL", out pI);
+          Calc.SetToN(p, pI);					// exponent to workspace
+          Common.nList[pI].S = false;				// exponent positive
           SetTo1N(1, yI);						// set product to 1
           do                                                      // while true
           {
             // Takes the units limb of the exponent; once the exponent is a limb shift with C above
             // 0, the units limb is zero.
-            if (Common.nList[d].C <= 0)				// make sure exponent exists
-              tI = Common.nList[d].V[Common.nList[d].C];
+            if (Common.nList[pI].C <= 0)				// make sure exponent exists
+              tI = Common.nList[pI].V[Common.nList[pI].C];
             else
               tI = 0;						// i = rightmost digit
             // Square-and-multiply: a set low bit multiplies the product by the current base power,
@@ -634,23 +634,23 @@ namespace MyNamespace
             // product takes b and b^4.
             if ((tI % 2) == 1)
             {	// if bit = 1 
-              MulN(Common.nList[zI], Common.nList[yI], yI);		// multiply the product by base
+              MulN(Common.nList[bI], Common.nList[yI], yI);		// multiply the product by base
             }
             if (MFlag)
               RModN(Common.nList[fMBI], yI);
 
             // The exponent is halved and truncated so the parity test in the next pass reads the
             // next bit.
-            RDiv1N(2, d);							// divide exponent by 2
-            RIntN(d);
+            RDiv1N(2, pI);							// divide exponent by 2
+            RIntN(pI);
 
-            if (Common.ZTestN(d))					// if exponent has gone to zero
+            if (Common.ZTestN(pI))					// if exponent has gone to zero
               tB = true;						// end the loop
             else
             {
-              MulN(Common.nList[zI], Common.nList[zI], zI);		// square the base
+              MulN(Common.nList[bI], Common.nList[bI], bI);		// square the base
               if (MFlag)
-                RModN(Common.nList[fMBI], zI);
+                RModN(Common.nList[fMBI], bI);
             }
             if (MultiID.muAbort)
             {
@@ -659,8 +659,8 @@ namespace MyNamespace
             }
 
           } while (!(tB)); // Until bB
-          Common.LDelete(d);
-          Common.LDelete(zI);				// Release temporary workspaces
+          Common.LDelete(pI);
+          Common.LDelete(bI);				// Release temporary workspaces
 
           // Negative exponents are done as the positive power and then inverted, so only the
           // magnitude is used in the loop.
@@ -1032,11 +1032,11 @@ namespace MyNamespace
       int zI;
       double d;
 
-      int xx = Calc.fMC;
+      int returnValue = Calc.fMC;
 
       if (((x.C >= 0) && ((x - 14) < MultiFD.fZero)))
       {
-        xx = 2;
+        returnValue = 2;
       }
       else
       {
@@ -1060,19 +1060,19 @@ namespace MyNamespace
         RDiv1N(MultiID.muDMax, zI);
         MultiFD.GetDbF(out d, Common.nList[zI]);
 
-        Calc.fMC = xx;
+        Calc.fMC = returnValue;
 
-        if (d < xx)
-          xx = (int)d + 1;
+        if (d < returnValue)
+          returnValue = (int)d + 1;
 
-        if (xx < 2)
-          xx = 2;
+        if (returnValue < 2)
+          returnValue = 2;
 
         Common.LDelete(zI);
       }
 
-      MultiID.ADiag("BinoFMC: FMC = " + xx);
-      return xx;
+      MultiID.ADiag("BinoFMC: FMC = " + returnValue);
+      return returnValue;
     }
 
     public static void FacSNF(MultiF x, int zI, bool MFlag, int fMBI)
@@ -1334,8 +1334,8 @@ namespace MyNamespace
       MultiF tF = new MultiF(aI.N + (int)aI.C);           // This piece checks for maximum number
       tF &= (aI - bI);                                   //   to make sure number of digits does not
       MultiF tLimFactorial = new MultiF(4);				// overflow the factorial numeric type
-      int ii;
-      MultiFD.ValueF10("4.05997,83000,01705,888E+18", out ii, tLimFactorial);
+      int charsRead;
+      MultiFD.ValueF10("4.05997,83000,01705,888E+18", out charsRead, tLimFactorial);
 
       if (tF > tLimFactorial)
       {
