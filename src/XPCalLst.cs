@@ -509,12 +509,12 @@ namespace MyNamespace
       if (tB)
       {
 
-        // A negative exponent moves one limb further down and stores 10^(8 - tI64) in it. For
-        // 10^-3, C is -1 and the limb is 10^5; an exact limb multiple uses 10^0 in limb
-        // -wholeLimbs. This assumes limbs of 8 digits.
+        // A negative exponent moves one limb further down and stores 10^(muDMax - tI64) in it.
+        // For 10^-3, C is -1 and the limb is 10^5; an exact limb multiple uses 10^0 in limb
+        // -wholeLimbs.
         if (tI64 == 0)
         {
-          tI64 = 8;
+          tI64 = MultiID.muDMax;
         }
         else
         {
@@ -530,7 +530,7 @@ namespace MyNamespace
         else
         {
           Common.nList[yI].C = (long)(-wholeLimbs);
-          Common.nList[yI].V[0] = (int)Math.Pow(10, 8 - tI64);
+          Common.nList[yI].V[0] = (int)Math.Pow(10, MultiID.muDMax - tI64);
         }
       }
 
