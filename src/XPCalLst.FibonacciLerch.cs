@@ -463,14 +463,14 @@ namespace MyNamespace {
                         result = r * (1 / Math.Pow(Math.Abs(a), s));
                     }
                     else {
-                        result = (1 / Math.Pow((double)a, s));
+                        result = (1 / Math.Pow(a, s));
                         iter = 1;
                         return 0;
                     }
                 }
                 else {
                     if (Math.Abs(x) <= machmin) {
-                        result = (1 / Math.Pow(Math.Abs((double)a), s));
+                        result = (1 / Math.Pow(Math.Abs(a), s));
                         iter = 1;
                         return 0;
                     }
@@ -511,7 +511,7 @@ namespace MyNamespace {
                 sign = -sign;
                 result1 += B2n;
                 if (x <= 0.5) {
-                    B2n = x * Math.Pow((double)(v + i) / (1 + v + i), S) * B2n;
+                    B2n = x * Math.Pow((v + i) / (1 + v + i), S) * B2n;
                 }
                 else {
                     // Each transformed term B2n is stored with its alternating sign. An even step
