@@ -10,14 +10,14 @@ namespace MyNamespace {
             int SaveMC = Calc.fMC;
 
             int t;
-            int hardware;
+            int charsRead;
             MultiF R = new MultiF(Calc.fMC);
             MultiF S = new MultiF(Calc.fMC);
             MultiF T = new MultiF(4);
 
             Common.InitNAdd(1, "FibNF-tI", out t);
             MultiFD.IntF(x, T);
-            MultiFD.ValueF10("0.209", out hardware, R);
+            MultiFD.ValueF10("0.209", out charsRead, R);
             MultiFD.MulF(R, T, R);
             MultiFD.Div1F(R, MultiID.muDMax, R);
             double d;
@@ -76,9 +76,9 @@ namespace MyNamespace {
                 return;
             }
             MultiF S = new MultiF(4);
-            int hardware;
+            int charsRead;
             // Arguments above this limit are rejected before any precision is expanded.
-            MultiFD.ValueF10("4.05997,83000,01705,888E+18", out hardware, S);
+            MultiFD.ValueF10("4.05997,83000,01705,888E+18", out charsRead, S);
             if (R > S) {
                 MultiID.MuWriteErr("Number too large for factorial function");
                 Calc.ClearN(zI);
@@ -125,8 +125,8 @@ namespace MyNamespace {
                 return;
             }
             MultiF S = new MultiF(4);
-            int hardware;
-            MultiFD.ValueF10("4.05997,83000,01705,888E+18", out hardware, S);
+            int charsRead;
+            MultiFD.ValueF10("4.05997,83000,01705,888E+18", out charsRead, S);
             if (R > S) {
                 MultiID.MuWriteErr("Number too large for factorial function");
                 Calc.ClearN(zI);
@@ -619,7 +619,7 @@ namespace MyNamespace {
             double dX, dS, dA, acc, dR;
             double H = 0;
             int Result;
-            const int Nomorm = 0;
+            const int Normal = 0;
             const int NotsmallArgument = 1;
             const int BadIntTArg = 2;
             const int BadPowArg = 3;
@@ -627,7 +627,7 @@ namespace MyNamespace {
             const int Underflow = 5;
             const int MaxIter = 6;
             const int InfDenominator = 7;
-            int aFlag = Nomorm;
+            int aFlag = Normal;
             int iter;
             MultiFD.GetDbA(out dX, x);
             MultiFD.GetDbA(out dS, s);
@@ -655,7 +655,7 @@ namespace MyNamespace {
                     relax = true;
                 }
             } while (acc < 0.015 && Result == InfDenominator);
-            if ((T == false) && (Result == Nomorm) && (aFlag == BadIntTArg)) {
+            if ((T == false) && (Result == Normal) && (aFlag == BadIntTArg)) {
                 MultiID.WriteLn($"{name}: Integer a <= 0, one infinite term ignored");
                 // Shifts the a = 1 sum to start at index H+1 and adds the finite terms k < H,
                 // whose base H-k equals |a+k|.
@@ -665,13 +665,13 @@ namespace MyNamespace {
                 }
             }
             MultiF R = new MultiF(4);
-            int hardware;
+            int charsRead;
             bool Save = MultiFD.expanded;
             int SaveMC = Calc.fMC, SaveMMax = MultiID.mMax;
             Expand();
             // The double result enters the multiprecision number through its 16-digit decimal
             // text, so only about double precision is meaningful.
-            MultiFD.ValueF10(dR.ToString("E15", System.Globalization.CultureInfo.InvariantCulture), out hardware, R);
+            MultiFD.ValueF10(dR.ToString("E15", System.Globalization.CultureInfo.InvariantCulture), out charsRead, R);
             Calc.SetToN(R, zI);
             MultiFD.expanded = Save;
             Calc.fMC = SaveMC;
@@ -679,7 +679,7 @@ namespace MyNamespace {
             Calc.NormN(zI);
             // The value is stored before the error is reported, so zI holds the last estimate even
             // on failure.
-            if (Result != Nomorm) {
+            if (Result != Normal) {
                 if (Result == NotsmallArgument) {
                     MultiID.MuWriteErr($"{name}: Cannot compute LerchPhi(x, s, a) for x > 1");
                 }
@@ -888,9 +888,9 @@ namespace MyNamespace {
                 Calc.fMC = SaveMC;
             }
             MultiF tX2 = new MultiF(4);
-            int hardware;
-            MultiFD.ValueF10("+4.05997,83000,01705,88908,81E+18", out hardware, t1);
-            MultiFD.ValueF10("-4.05997,83000,01705,88908,81E+18", out hardware, tX2);
+            int charsRead;
+            MultiFD.ValueF10("+4.05997,83000,01705,88908,81E+18", out charsRead, t1);
+            MultiFD.ValueF10("-4.05997,83000,01705,88908,81E+18", out charsRead, tX2);
             if (x > t1 || x < tX2) {
                 MultiID.MuWriteErr("Number too large for gamma function");
                 Calc.ClearN(zI);
@@ -901,23 +901,23 @@ namespace MyNamespace {
             t1 &= -5;
             // For x < -5 the reflection Gamma(x) = pi/(sin(pi x) Gamma(1-x)) is used, so Stirling
             // only ever sees large positive arguments.
-            bool Dnx = x < t1;
+            bool reflect = x < t1;
             MultiFD.DoneF(tX2);
             MultiFD.DoneF(t1);
             MultiF t2 = new MultiF(Calc.fMC);
             MultiF T = new MultiF(Calc.fMC);
-            if (Dnx) {
+            if (reflect) {
                 t2 &= MultiFD.fOne - x;  //Compute Z(1-x),ret Pi/[sinPix Z(x)]
             }
             else {
                 t2 &= x;
             }
-            double muEps = Calc.fMC * MultiID.muDMax;
+            double digits = Calc.fMC * MultiID.muDMax;
             // The argument is shifted up by index so that z >= max1, where the Stirling series
             // converges fast enough. Gamma(x) is recovered by dividing by z-1, ..., z-index at the
             // end.
-            int max1 = (int)(Math.Pow(muEps, 1.5) / 13.0) + 1;
-            int max = (int)(muEps * 0.6) + 20;
+            int max1 = (int)(Math.Pow(digits, 1.5) / 13.0) + 1;
+            int max = (int)(digits * 0.6) + 20;
             T &= t2;
             T -= max1;
             MultiFD.ChSF(T);
@@ -956,7 +956,7 @@ namespace MyNamespace {
             Common.GenBernI(max);
             MultiF z0 = new MultiF(Calc.fMC);
             MultiF z1 = new MultiF(Calc.fMC);
-            bool MFlag = false;
+            bool done = false;
             // Adds Bernoulli terms B2k/((2k)(2k-1) z^(2k-1)) until a term no longer changes the
             // sum. b0 and B1 track 2k and 2k-1.
             do {
@@ -968,14 +968,14 @@ namespace MyNamespace {
                 MultiFD.AddF(z2, z0, z1);
                 MultiFD.SubF(z1, z2, z0);
                 if (MultiFD.ZTestF(z0)) {
-                    MFlag = true;
+                    done = true;
                     continue;
                 }
                 MultiFD.SetToF(z1, z2);
                 MultiFD.MulF(x1, x2, x1);
                 MultiFD.AddF(b0, MultiFD.fTwo, b0);
                 MultiFD.AddF(B1, MultiFD.fTwo, B1);
-            } while (!MFlag && !MultiID.muAbort && !MultiID.muErr);
+            } while (!done && !MultiID.muAbort && !MultiID.muErr);
             if (MultiID.diagOn) {
                 MultiFD.Get1F(out max1, b0);
                 MultiID.WriteLn($"Used Bernoulli number B({max1})");
@@ -999,7 +999,7 @@ namespace MyNamespace {
             MultiFD.DoneF(x1);
             MultiFD.DoneF(B1);
             MultiFD.DoneF(b0);
-            if (Dnx) {
+            if (reflect) {
                 int t2t;
                 Common.InitNAdd(1, "GamNF-t2I", out t2t);
                 ModN(x, MultiFD.fTwo, t2t);
