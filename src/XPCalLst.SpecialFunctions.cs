@@ -314,7 +314,7 @@ namespace MyNamespace
 				esum *= 2;
 				esum *= x;
 				int piI = GetPiPtr();
-				MultiFD.SqRootF((MultiF)Common.nList[piI], ex1);
+				MultiFD.SqRootF(Common.nList[piI], ex1);
 				esum /= ex1;
 				Calc.SetToN(esum, zI);
 			}
@@ -979,12 +979,12 @@ namespace MyNamespace
 				
 				else if ((MultiF)Common.nList[piiI] == MultiFD.fP25)
 				{
-					Calc.SetToN((MultiM)Common.nList[piI], lI);
+					Calc.SetToN(Common.nList[piI], lI);
 				}
 				
 				else if ((MultiF)Common.nList[piiI] == MultiFD.fP75)
 				{
-					Calc.SetToN((MultiM)Common.nList[piI], lI);
+					Calc.SetToN(Common.nList[piI], lI);
 					Common.nList[lI].S = true;
 				}
 				
@@ -1324,7 +1324,7 @@ namespace MyNamespace
 			}
 
 			MultiF sqr = new MultiF(Calc.fMC);
-			MultiFD.SqRootF((MultiF)Common.nList[zI], sqr);
+			MultiFD.SqRootF(Common.nList[zI], sqr);
 
 			if (MultiID.muErr == true)
 			{
