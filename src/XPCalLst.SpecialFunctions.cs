@@ -628,8 +628,7 @@ namespace MyNamespace
 			{
 				Calc.SetToN(x, zI);
 				RSubN(MultiFD.fOne, zI);
-				int a = 1;
-				FacN(Common.nList[zI], zI, false, a);
+				FacN(Common.nList[zI], zI, false, 1);
 				return;
 			}
 
@@ -1181,14 +1180,12 @@ namespace MyNamespace
 
 		public static void RFacN(int zI)
 		{
-			int a1 = 1;
-			FacN(Common.nList[zI], zI, false, a1);
+			FacN(Common.nList[zI], zI, false, 1);
 		}
 
 		public static void RFacSN(int zI)
 		{
-			int a1 = 1;
-			FacSN(Common.nList[zI], zI, false, a1);
+			FacSN(Common.nList[zI], zI, false, 1);
 		}
 
 		public static void RAFibN(int zI)
