@@ -891,7 +891,7 @@ namespace MyNamespace
 			Common.GenBernI(j);
 			MultiF yn = new MultiF(Calc.fMC);
 			MultiF underflow = new MultiF(Calc.fMC);
-			bool gbln = false;
+			bool done = false;
 			int nums = 0;
 
 			do
@@ -916,7 +916,7 @@ namespace MyNamespace
 
 				if (MultiFD.ZTestF(yn) == true)
 				{
-					gbln = true;
+					done = true;
 				}
 
 				else
@@ -925,7 +925,7 @@ namespace MyNamespace
 					MultiFD.MulF(rh, eterm, rh);
 					MultiFD.AddF(k, MultiFD.fTwo, k);
 				}
-			} while (gbln == false && (MultiID.muAbort == false && MultiID.muErr == false));
+			} while (done == false && (MultiID.muAbort == false && MultiID.muErr == false));
 
 			if (MultiID.diagOn == true)
 			{
@@ -1200,21 +1200,21 @@ namespace MyNamespace
 
 		public static void RFacMBN(int zI)
 		{
-			int a1;
+			int fMBI;
 			
-			if (Common.FMBIok(zI, out a1) == true)
+			if (Common.FMBIok(zI, out fMBI) == true)
 			{
-				FacN(Common.nList[zI], zI, true, a1);
+				FacN(Common.nList[zI], zI, true, fMBI);
 			}
 		}
 
 		public static void RFacMBSN(int zI)
 		{
-			int a1;
+			int fMBI;
 			
-			if (Common.FMBIok(zI, out a1) == true)
+			if (Common.FMBIok(zI, out fMBI) == true)
 			{
-				FacSN(Common.nList[zI], zI, true, a1);
+				FacSN(Common.nList[zI], zI, true, fMBI);
 			}
 		}
 
