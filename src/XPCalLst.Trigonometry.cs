@@ -414,7 +414,7 @@ namespace MyNamespace
 				Calc.ClearN (zI);
 				if (qt) {
 					// The ones digit is set directly to produce exactly 1.
-					Common.nList [zI].V [0] = (byte)1;
+					Common.nList [zI].V [0] = 1;
 				}
 			} else
 				MSinN (xT, zI);
