@@ -186,10 +186,10 @@ namespace MyNamespace
 				// It is clamped so the cast to int cannot overflow. Once it goes negative, further
 				// terms cannot change s0F.
 				long l = Calc.fMC - s0F.N - s0F.C + xF.N + xF.C;
-				if (l > 2147483647)
-					l = 2147483647;
-				if (l < -2147483648)
-					l = -2147483648;
+				if (l > int.MaxValue)
+					l = int.MaxValue;
+				if (l < int.MinValue)
+					l = int.MinValue;
 				MultiID.nToGo = (int)l;
 				
 				MultiID.nDone++;
@@ -366,10 +366,10 @@ namespace MyNamespace
 				MultiFD.FracF (xT, xT);
 				long Z = qF.N;
 				Z += qF.C;
-				if (Z > 2147483647)
-					Z = 2147483647;
-				if (Z < -2147483648)
-					Z = -2147483648;
+				if (Z > int.MaxValue)
+					Z = int.MaxValue;
+				if (Z < int.MinValue)
+					Z = int.MinValue;
 				expN = (int)Z;
 				MultiF wF = new MultiF (expN);
 				MultiF wDF = new MultiF (expN);
@@ -583,10 +583,10 @@ namespace MyNamespace
 				Calc.fMC = fCSave;
 				MultiID.mMax = fMaxSave;
 				long l = Calc.fMC - s0F.N - s0F.C + termF.N + termF.C;
-				if (l > 2147483647)
-					l = 2147483647;
-				if (l < -2147483648)
-					l = -2147483648;
+				if (l > int.MaxValue)
+					l = int.MaxValue;
+				if (l < int.MinValue)
+					l = int.MinValue;
 				MultiID.nToGo = (int)l;
 				
 				MultiID.nDone++;
