@@ -153,7 +153,7 @@ namespace MyNamespace
 				return;
 			}
 			int expN;
-			bool _1minus1toN;
+			bool xSgn;
 			int fCSave = Calc.fMC;				//Save initial value of fC
 			int fMaxSave = MultiID.mMax;
 			int hC = Calc.fMC;
@@ -163,7 +163,7 @@ namespace MyNamespace
 			MultiF powF = new MultiF (Calc.fMC);	// To hold power series
 			MultiF s0F = new MultiF (Calc.fMC);		// To hold x as first member of series
 			
-			_1minus1toN = x.S;
+			xSgn = x.S;
 			MultiFD.SetToF (x, xF);
 			xF.S = false;
 			MultiFD.SetTo1F (1, hF);
@@ -227,7 +227,7 @@ namespace MyNamespace
 			// A result with a nonzero integer part can only be rounding overshoot above 1, so it
 			// is clamped to exactly 1.
 			if (Common.nList [zI].N > -Common.nList [zI].C && Common.nList [zI].N > 1) SetTo1N (1, zI);	// Set ones digit if there is an integer
-			Common.nList [zI].S = _1minus1toN;
+			Common.nList [zI].S = xSgn;
 			return;
 		}
 		/// <summary>
@@ -558,7 +558,7 @@ namespace MyNamespace
 				return;
 			}
 			int expN;
-			bool kMinus1ToK;
+			bool xSgn;
 			int fCSave = Calc.fMC;				//Save initial value of fC
 			int fMaxSave = MultiID.mMax;
 			int hC = Calc.fMC;
@@ -567,7 +567,7 @@ namespace MyNamespace
 			MultiF xF = new MultiF (Calc.fMC);		// To hold x
 			MultiF powF = new MultiF (Calc.fMC);	// To hold x^2 x^4 for series
 			MultiF s0F = new MultiF (Calc.fMC);		// To hold x as first member of series
-			kMinus1ToK = x.S;
+			xSgn = x.S;
 			MultiFD.SetToF (x, xF);
 			xF.S = false;
 			MultiFD.SetTo1F (1, hF);
@@ -620,7 +620,7 @@ namespace MyNamespace
 			MultiFD.DoneF (xF);
 			MultiFD.DoneF (termF);
 			MultiFD.DoneF (hF);
-			Common.nList [zI].S = kMinus1ToK;
+			Common.nList [zI].S = xSgn;
 			return;
 		}
 		/// <summary>
@@ -707,25 +707,25 @@ namespace MyNamespace
 		public static void ATanN (MultiF x, int zI)
 		{
 			int pPiI, p1I;
-			bool y, b;
+			bool xSgn, inverted;
 			bool expandedSave = MultiFD.expanded;
 			int fCSave = Calc.fMC;
 			int fMaxSave = MultiID.mMax;
 			Expand ();
 			MultiF zF = new MultiF (Calc.fMC);
-			y = x.S;
+			xSgn = x.S;
 			MultiFD.SetToF (x, zF);
 			zF.S = false;
-			b = false;
+			inverted = false;
 			// For |x| > 1, atan x = right angle - atan(1/x), which keeps MATanN's argument at most
 			// 1.
 			if (zF > MultiFD.fOne) {
 				MultiFD.DivF (MultiFD.fOne, zF, zF);
-				b = true;
+				inverted = true;
 			}
 			MATanN (zF, zI);
 			MultiFD.DoneF (zF);
-			if (b) {
+			if (inverted) {
 				if (Calc.degMode) {
 					Common.ChSN (zI);
 					RAdd1N (90, zI);
@@ -738,7 +738,7 @@ namespace MyNamespace
 				}
 			}
 			// The sign is restored last because atan is odd.
-			Common.nList [zI].S = y;			  
+			Common.nList [zI].S = xSgn;			  
 			MultiFD.expanded = expandedSave;
 			Calc.fMC = fCSave;
 			MultiID.mMax = fMaxSave;
@@ -904,9 +904,9 @@ namespace MyNamespace
 		/// </summary>
 		public static void Mod (MultiF x, MultiF y, MultiF z)
 		{
-			// xF keeps y's sign and magnitude for the checks after the subtraction.
-			MultiF xF = new MultiF (y.N);
-			xF &= y;
+			// yF keeps y's sign and magnitude for the checks after the subtraction.
+			MultiF yF = new MultiF (y.N);
+			yF &= y;
 			bool expandedSave = MultiFD.expanded;
 			int fCSave = Calc.fMC;
 			int fMaxSave = MultiID.mMax;
@@ -917,13 +917,13 @@ namespace MyNamespace
 			RMulN (-y, iPtrModN);
 			RAddN (x, iPtrModN);
 			SetToNM (Common.nList [iPtrModN], z);
-			if (z.S != xF.S)
+			if (z.S != yF.S)
 				MultiFD.ClearF (z);
 			else
 			{
-				xF.S = false;
+				yF.S = false;
 				Common.nList [iPtrModN].S = false;
-				if ((MultiF) Common.nList [iPtrModN] >= xF)
+				if ((MultiF) Common.nList [iPtrModN] >= yF)
 					MultiFD.ClearF (z);
 			}
 			Common.LDelete (iPtrModN);
