@@ -620,9 +620,9 @@ namespace MyNamespace
                 // skipped.
                 return;
             };
-            int wasExpDigits = Calc.fMC;
-            int tempExpDigits = MultiID.mMax;
-            int tempFC = Calc.fMC;
+            int fMCSave = Calc.fMC;
+            int mMaxSave = MultiID.mMax;
+            int minFC = Calc.fMC;
             // Save the expansion digits
             bool exit;
             int shift;
@@ -645,8 +645,8 @@ namespace MyNamespace
                 MultiFD.RAdd1F(1, n);
                 MultiFD.RMulF(mf, m);
                 MultiFD.RDivF(n, m);  // m = m*f/p
-                Calc.fMC = wasExpDigits;
-                MultiID.mMax = tempExpDigits;
+                Calc.fMC = fMCSave;
+                MultiID.mMax = mMaxSave;
                 // Estimates how many digits the next term can still affect: working digits minus
                 // the sum's magnitude plus the term's magnitude. A negative result means the term
                 // falls below the last digit and the series stops.
@@ -660,18 +660,18 @@ namespace MyNamespace
                 else
                 {
                     MultiFD.RAddF(m, k);
-                    // Working precision shrinks as terms shrink; tempFC only ever decreases, and m
+                    // Working precision shrinks as terms shrink; minFC only ever decreases, and m
                     // and mf are shifted right so later multiplications run on fewer words.
                     Calc.fMC = (int) MultiID.nToGo + 1;
-                    if (Calc.fMC < tempFC)
+                    if (Calc.fMC < minFC)
                     {
-                        tempFC = Calc.fMC;
+                        minFC = Calc.fMC;
                         shift = m.N - Calc.fMC;
                         if (shift > 0) MultiFD.ShiftR(shift, m);
                         shift = mf.N - Calc.fMC;
                         if (shift > 0) MultiFD.ShiftR(shift, mf);
                     } else
-                        Calc.fMC = tempFC;
+                        Calc.fMC = minFC;
                 };
                 if (MultiID.statReq2)
                 {
@@ -679,8 +679,8 @@ namespace MyNamespace
                 }
             } // until
             MultiID.nToGo = 0;
-            Calc.fMC = wasExpDigits;
-            MultiID.mMax = tempExpDigits;
+            Calc.fMC = fMCSave;
+            MultiID.mMax = mMaxSave;
             Calc.SetToN(k, zI);
             MultiFD.DoneF(k);
             MultiFD.DoneF(mf);
@@ -869,9 +869,9 @@ namespace MyNamespace
                 Calc.SetToN(y, zI);
                 return;
             };
-            int wasLnDigits = Calc.fMC;
-            int tempLnDigits = MultiID.mMax;
-            int tempFC = Calc.fMC;
+            int fMCSave = Calc.fMC;
+            int mMaxSave = MultiID.mMax;
+            int minFC = Calc.fMC;
             // Save the expansion digits
             bool exit;
             int shift;
@@ -903,8 +903,8 @@ namespace MyNamespace
                 MultiFD.RMulF(k, mf);
                 MultiFD.RAdd1F(2, n);
                 MultiFD.DivF(mf, n, m);
-                Calc.fMC = wasLnDigits;
-                MultiID.mMax = tempLnDigits;
+                Calc.fMC = fMCSave;
+                MultiID.mMax = mMaxSave;
                 long temp = Calc.fMC - sum.N - sum.C + m.N + m.C;
                 if (temp > int.MaxValue) temp = int.MaxValue;
                 if (temp < int.MinValue) temp = int.MinValue;
@@ -916,15 +916,15 @@ namespace MyNamespace
                 {
                     MultiFD.RAddF(m, sum);
                     Calc.fMC = (int) MultiID.nToGo + 1;
-                    if (Calc.fMC < tempFC)
+                    if (Calc.fMC < minFC)
                     {
-                        tempFC = Calc.fMC;
+                        minFC = Calc.fMC;
                         shift = m.N - Calc.fMC;
                         if (shift > 0) MultiFD.ShiftR(shift, m);
                         shift = k.N - Calc.fMC;
                         if (shift > 0) MultiFD.ShiftR(shift, k);
                     } else
-                        Calc.fMC = tempFC;
+                        Calc.fMC = minFC;
                 };
                 if (MultiID.statReq2)
                 {
@@ -932,8 +932,8 @@ namespace MyNamespace
                 }
             } // until
             MultiID.nToGo = 0;
-            Calc.fMC = wasLnDigits;
-            MultiID.mMax = tempLnDigits;
+            Calc.fMC = fMCSave;
+            MultiID.mMax = mMaxSave;
             Calc.SetToN(sum, zI);
             MultiFD.DoneF(sum);
             MultiFD.DoneF(k);
