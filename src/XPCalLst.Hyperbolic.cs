@@ -277,8 +277,8 @@ namespace MyNamespace
                 MultiF T1 = new MultiF(2);
                 // The cut-over to the asymptotic series is at 10 + fMC * ln(baseM). Above it the
                 // asymptotic form is used instead of the power series.
-                T1 &= (int)(10 + (double)Calc.fMC *
-                    Math.Log((double)MultiID.baseM));
+                T1 &= (int)(10 + Calc.fMC *
+                    Math.Log(MultiID.baseM));
                 if (x >= T1)
                 {
                     EiAN(y, zI);
@@ -704,7 +704,7 @@ namespace MyNamespace
             bool isNotZero = true;
             // TanN reports through isNotZero whether tan came out zero. The inversion is skipped
             // in that case.
-            TanN((MultiF)Common.nList[zI], zI, ref isNotZero);
+            TanN(Common.nList[zI], zI, ref isNotZero);
             if (isNotZero)
             {
                 RInvN(zI);
