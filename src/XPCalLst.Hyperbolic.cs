@@ -22,8 +22,8 @@ namespace MyNamespace
             // raised an error, so zI keeps whatever LnN left there.
             if (!MultiID.muErr)
             {
-                int zI1 = GetLn10Ptr();
-                RDivN(Common.nList[zI1], zI);
+                int ln10I = GetLn10Ptr();
+                RDivN(Common.nList[ln10I], zI);
             }
             MultiFD.expanded = savExpand;
             Calc.fMC = savFMC;
@@ -607,8 +607,8 @@ namespace MyNamespace
                 }
                 else
                 {
-                    int zI1 = GetPiPtr();
-                    DivN(Common.nList[zI1], MultiFD.fTwo, zI);
+                    int pPiI = GetPiPtr();
+                    DivN(Common.nList[pPiI], MultiFD.fTwo, zI);
                 }
             }
             else
@@ -894,9 +894,9 @@ namespace MyNamespace
         {
             bool savExpand = MultiFD.expanded;
             int savFMC = Calc.fMC; int savMMax = MultiID.mMax; Expand();
-            int zI1 = GetPiPtr();
+            int pPiI = GetPiPtr();
             Mul1N(x, 180, zI);
-            RDivN(Common.nList[zI1], zI);
+            RDivN(Common.nList[pPiI], zI);
             MultiFD.expanded = savExpand;
             Calc.fMC = savFMC;
             MultiID.mMax = savMMax;
@@ -907,9 +907,9 @@ namespace MyNamespace
         {
             bool savExpand = MultiFD.expanded;
             int savFMC = Calc.fMC; int savMMax = MultiID.mMax; Expand();
-            int xI;
-            xI = GetPiPtr();
-            MulN(x, Common.nList[xI], zI);
+            int pPiI;
+            pPiI = GetPiPtr();
+            MulN(x, Common.nList[pPiI], zI);
             RDiv1N(180, zI);
             MultiFD.expanded = savExpand;
             Calc.fMC = savFMC;
