@@ -924,7 +924,7 @@ namespace MyNamespace
         public static void CalSFTn(int zI)
         {
             double d;
-            MultiFD.GetDbInF(out d, 0, 2147483647, Common.nList[zI]);
+            MultiFD.GetDbInF(out d, 0, int.MaxValue, Common.nList[zI]);
             d = 1 + Math.Floor((d - 1) / MultiID.muDMax);
             MultiFD.fTn = (int)d;
             CheckNMax();
