@@ -27,17 +27,17 @@ namespace MyNamespace
         /// Restarts at 2. batch is the number of primes a call delivers, nBase the number of
         /// sieving primes to make room for; the sieving table grows if the range needs more.
         /// </summary>
-        public NPrimes(int p1Size, int p2Size)
+        public NPrimes(int batch, int nBase)
         {
             next = 2;
             nBP = 0; bLim = 1;
-            if (p1Size <= 0)
+            if (batch <= 0)
             {
                 iP = null; bP = null;
                 return;
             }
-            iP = new double[p1Size + 1];
-            bP = new int[Math.Max(Math.Min(p2Size, 1000000), 16)];
+            iP = new double[batch + 1];
+            bP = new int[Math.Max(Math.Min(nBase, 1000000), 16)];
         }
 
         /// <summary>
