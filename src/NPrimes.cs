@@ -54,7 +54,7 @@ namespace MyNamespace
             while (got < n)
             {
                 long lo = next, hi = lo + seg;      // sieve [lo, hi)
-                Base((long)Math.Sqrt((double)hi) + 1);
+                Base((long)Math.Sqrt(hi) + 1);
                 Array.Clear(comp, 0, seg);
                 for (i = 0; i < nBP; i++)
                 {
