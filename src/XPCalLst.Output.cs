@@ -14,7 +14,7 @@ namespace MyNamespace {
 			MultiF p, p2;
 
 			p = new MultiF();
-			o = (int)'A' - 10;
+			o = 'A' - 10;
 			j = 0;
 			k2 = 0;
 			did = 0;
@@ -48,10 +48,10 @@ namespace MyNamespace {
 			// limbs times muDMax decimal digits converted to the output base. For screen output it
 			// leaves out fTn limbs, and it is then clamped to the range [2, maxDis].
 			if (outB == null) y = 1 + (int)Math.Round(Calc.fMC * (double)MultiID.muDMax
-				/ Math.Log10((double)MultiID.baseO));
+				/ Math.Log10(MultiID.baseO));
 			else
 				y = 1 + (int)Math.Round((double)(Calc.fMC - MultiFD.fTn) * MultiID.muDMax
-					/ Math.Log10((double)MultiID.baseO));
+					/ Math.Log10(MultiID.baseO));
 			if (outB != null) y = Math.Min(y, MultiID.maxDis);
 			y = Math.Max(y, 2);
 			do {
@@ -127,10 +127,10 @@ namespace MyNamespace {
 				return;
 			}
 			if (outF != null) {
-				sH = (int)Math.Round(Calc.fMC * MultiID.muDMax / Math.Log10((double)MultiID.baseO));
+				sH = (int)Math.Round(Calc.fMC * MultiID.muDMax / Math.Log10(MultiID.baseO));
 			} else {
 				sH = (int)Math.Round((Calc.fMC - MultiFD.fTn) * MultiID.muDMax
-					/ Math.Log10((double)MultiID.baseO));
+					/ Math.Log10(MultiID.baseO));
 				sH = Math.Min(sH, MultiID.maxDis);
 				sH = Math.Max(sH, 2);
 			};
@@ -141,7 +141,7 @@ namespace MyNamespace {
 			int oFMC = Calc.fMC;
 			int oMMax = MultiID.mMax;
 			Expand();
-			db = MultiID.maxDis * Math.Log10((double)MultiID.baseO);
+			db = MultiID.maxDis * Math.Log10(MultiID.baseO);
 			// The working size is shrunk by sD limbs for screen output so that very long numbers
 			// stay cheaper; it never drops below fTn, and at least 2 limbs are always kept.
 			sD = (int)Math.Round(Math.Max((Calc.fMC - (db + 12) / 7), MultiFD.fTn));
@@ -163,7 +163,7 @@ namespace MyNamespace {
 			// plus k digits in the top limb) and divides by log10 of the output base. The loops
 			// after it correct that guess.
 			e = Math.Floor((((decimal)(p.C + p.N) - 1) * MultiID.muDMax + k)
-				/ (decimal)Math.Log10((double)MultiID.baseO));
+				/ (decimal)Math.Log10(MultiID.baseO));
 			MultiFD.SetToDeF(e, Common.nList[nI]);
 			MultiFD.SetTo1F(MultiID.baseO, Common.nList[bI]);
 			if (e < 0) {
@@ -214,7 +214,7 @@ namespace MyNamespace {
 			if (outF != null) MultiID.WriteLn2(null, outF, " m.n " + stE + ", m.n =");
 			MultiFD.RFracF(p);
 			k2 = 0;
-			k = (int)'A' - 10;
+			k = 'A' - 10;
 			st = ""; st2 = "";
 			Save1(ref st, ref st2, ref k2, did, k);
 			do {
@@ -364,7 +364,7 @@ namespace MyNamespace {
 				};
 				PrimeFA.AddToCounts(e, 1, ref first);
 				MultiFD.RAddF(MultiFD.fOne, x);
-				if (PrimeFA.Prime((MultiSI)x) == 0) continue; // with do
+				if (PrimeFA.Prime(x) == 0) continue; // with do
 				MultiFD.MulF(x, p, p);
 				j++;
 				if (MultiID.diagOn) {
@@ -514,7 +514,7 @@ namespace MyNamespace {
 				}
 			};
 			dummy = new NPrimes(0, 0);
-			SetToNM((MultiF)Common.nList[aI], z);
+			SetToNM(Common.nList[aI], z);
 			// B(n) is negative when n is a multiple of 4 and positive when n is 2 mod 4.
 			if ((t0.V[0] & 3) == 0) z.S = true;
 			Common.LDelete(aI);
@@ -544,7 +544,7 @@ namespace MyNamespace {
 				// use series for |x| <= 100
 				MultiID.WriteLn("BetaL: |X| <= 100, using Beta(X)");
 				BetaN(x, x0I);
-				SetToNM((MultiF)Common.nList[x0I], z);
+				SetToNM(Common.nList[x0I], z);
 				Common.LDelete(x0I);
 				NormNM(z);
 				return;
@@ -777,7 +777,7 @@ namespace MyNamespace {
 			int n;
 			// A precision below about 34 decimal digits is too small for this seed, so a zero seed
 			// is passed instead.
-			if (Calc.fMC < (int)(34 / MultiID.muDMax + 1)) {
+			if (Calc.fMC < 34 / MultiID.muDMax + 1) {
 				n = 0;
 				Calc.RRanN(n); // precision too low
 				return;
