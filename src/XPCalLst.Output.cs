@@ -62,7 +62,7 @@ namespace MyNamespace {
 				if (k < 10) {
 					stI = k.ToString();
 				} else {
-					char temp = (char)(k + o); stI = temp.ToString();
+					stI = ((char)(k + o)).ToString();
 				};
 				if (MultiID.muDpG > 0 && did > 0 && (did % MultiID.muDpG == 0))
 					MultiID.WriteT(outB, outF, ",", ref tot, width);
@@ -713,16 +713,14 @@ namespace MyNamespace {
 		public static void NormNM(MultiF x) {
 			// x.normalise
 			MultiFD.NormF(x);
-			int t = x.N;
-			if (t <= 0) MultiFD.ClearF(x);
-			int mXN = x.M;
-			int aSt = x.N;
-			if (mXN == aSt) return;
+			if (x.N <= 0) MultiFD.ClearF(x);
+			int n = x.N;
+			if (x.M == n) return;
 			// Trims the limb array to N+1 entries and zeros the spare top slot so that M matches
 			// N.
-			Common.ReDimPreserve(ref x.V, aSt + 1);
-			x.V[aSt] = 0;
-			x.M = aSt;
+			Common.ReDimPreserve(ref x.V, n + 1);
+			x.V[n] = 0;
+			x.M = n;
 		}
 
 		public static void CheckNMax() {
@@ -778,8 +776,7 @@ namespace MyNamespace {
 			// A precision below about 34 decimal digits is too small for this seed, so a zero seed
 			// is passed instead.
 			if (Calc.fMC < 34 / MultiID.muDMax + 1) {
-				n = 0;
-				Calc.RRanN(n); // precision too low
+				Calc.RRanN(0); // precision too low
 				return;
 			};
 			int nI;
