@@ -556,39 +556,39 @@ namespace MyNamespace {
 			// For x below 1/2 the reflection formula is used: Beta(x) = (2/pi)^(1-x) ·
 			// sin(pi(1-x)/2) · Gamma(1-x) · Beta(1-x). The sine is taken in degree mode as
 			// 90·((1-x) mod 4), and the mod-4 values 1 and 3 give exactly +1 and -1.
-			bool wend = x < MultiFD.fHalf;
-			if (wend) {
-				MultiF bTst1 = new MultiF(Calc.fMC),
-					bT2 = new MultiF(Calc.fMC),
-					angF = new MultiF(Calc.fMC);
-				bTst1 &= 1 - x;
-				BetaL(bTst1, bT2);
-				MultiFD.SetToF(bT2, angF);
-				MultiFD.DoneF(bT2);
+			bool reflect = x < MultiFD.fHalf;
+			if (reflect) {
+				MultiF oneMinusX = new MultiF(Calc.fMC),
+					betaOneMinusX = new MultiF(Calc.fMC),
+					prod = new MultiF(Calc.fMC);
+				oneMinusX &= 1 - x;
+				BetaL(oneMinusX, betaOneMinusX);
+				MultiFD.SetToF(betaOneMinusX, prod);
+				MultiFD.DoneF(betaOneMinusX);
 				if (!(MultiID.muAbort || MultiID.muErr)) {
-					ModN(bTst1, MultiFD.fFour, x0I);
+					ModN(oneMinusX, MultiFD.fFour, x0I);
 					if ((MultiF)Common.nList[x0I] != MultiFD.fOne) {
 						if ((MultiF)Common.nList[x0I] == MultiFD.fThree) {
-							MultiFD.ChSF(angF);
+							MultiFD.ChSF(prod);
 						} else {
-							bool deg1 = Calc.degMode;
+							bool oDegMode = Calc.degMode;
 							Calc.degMode = true;
 							RMul1N(90, x0I);
 							RSinN(x0I);
-							MultiFD.MulF(Common.nList[x0I], angF, angF);
-							Calc.degMode = deg1;
+							MultiFD.MulF(Common.nList[x0I], prod, prod);
+							Calc.degMode = oDegMode;
 						}
 					};
 					int piI = GetPiPtr();
-					MultiF varDD = new MultiF(Calc.fMC);
-					MultiFD.DivF(MultiFD.fTwo, Common.nList[piI], varDD);
-					PowN(varDD, bTst1, x0I);
-					MultiFD.MulF(Common.nList[x0I], angF, angF);
-					GamNF(bTst1, x0I);
-					MultiFD.MulF(Common.nList[x0I], angF, angF);
+					MultiF twoByPi = new MultiF(Calc.fMC);
+					MultiFD.DivF(MultiFD.fTwo, Common.nList[piI], twoByPi);
+					PowN(twoByPi, oneMinusX, x0I);
+					MultiFD.MulF(Common.nList[x0I], prod, prod);
+					GamNF(oneMinusX, x0I);
+					MultiFD.MulF(Common.nList[x0I], prod, prod);
 				};
 				Common.LDelete(x0I);
-				SetToNM(angF, z);
+				SetToNM(prod, z);
 				MultiFD.expanded = oExpanded; Calc.fMC = oCal; MultiID.mMax = oM;
 				NormNM(z);
 				return;
@@ -724,7 +724,7 @@ namespace MyNamespace {
 		}
 
 		public static void CheckNMax() {
-			int x = Calc.fMC;
+			int oFMC = Calc.fMC;
 			MultiID.mMax = Math.Max(MultiID.mMax, 6);
 			MultiID.mMax = Math.Min(MultiID.mMax, Common.nMax);
 			Calc.fMC = Math.Max(Calc.fMC, 2);
@@ -733,7 +733,7 @@ namespace MyNamespace {
 			Calc.fMC = Math.Min(Calc.fMC, MultiID.mMax - 4);
 			MultiFD.fTn = Math.Max(MultiFD.fTn, 0);
 			MultiFD.fTn = Math.Min(MultiFD.fTn, Calc.fMC - 2);
-			if (Calc.fMC < x) {
+			if (Calc.fMC < oFMC) {
 				Calc.ListSetM();
 			};
 			double db = Calc.fMC * MultiID.muDMax;
