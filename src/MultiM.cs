@@ -301,7 +301,7 @@ namespace MyNamespace
 			MultiM end = new MultiM(MultiID.sdInInt);
 			MultiMD.SetTo1M(d1,end);
 			// A CompFF result of 0 means equal.
-			return (MultiFD.CompFF(end,z)==0 ? true : false);
+			return MultiFD.CompFF(end,z)==0;
 		}
 
 		/// <summary> 
@@ -316,7 +316,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInInt);
 			MultiMD.SetTo1M(d1,end);
-			return (MultiFD.CompFF(end,z)!=0 ? true : false);
+			return MultiFD.CompFF(end,z)!=0;
 		}
 		/// <summary> 
 		/// M == int
@@ -330,7 +330,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInInt);
 			MultiMD.SetTo1M(d1,end);
-			return (MultiFD.CompFF(end,z)==0 ? true : false);
+			return MultiFD.CompFF(end,z)==0;
 		}
 		/// <summary> 
 		/// M != int
@@ -344,7 +344,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInInt);
 			MultiMD.SetTo1M(d1,end);
-			return (MultiFD.CompFF(end,z)!=0 ? true : false);
+			return MultiFD.CompFF(end,z)!=0;
 		}
 
 		/// <summary> 
@@ -360,7 +360,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInLong);
 			MultiMD.SetToExM(ex,end);
-			return (MultiFD.CompFF(end,z)==0 ? true : false);
+			return MultiFD.CompFF(end,z)==0;
 		}
 
 		/// <summary> 
@@ -376,7 +376,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInLong);
 			MultiMD.SetToExM(ex,end);
-			return (MultiFD.CompFF(end,z)!=0 ? true : false);
+			return MultiFD.CompFF(end,z)!=0;
 		}
 		/// <summary> 
 		/// M == long
@@ -391,7 +391,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInLong);
 			MultiMD.SetToExM(ex,end);
-			return (MultiFD.CompFF(end,z)==0 ? true : false);
+			return MultiFD.CompFF(end,z)==0;
 		}
 		/// <summary> 
 		/// M != long
@@ -406,7 +406,7 @@ namespace MyNamespace
 			}
 			MultiM end = new MultiM(MultiID.sdInLong);
 			MultiMD.SetToExM(ex,end);
-			return (MultiFD.CompFF(end,z)!=0 ? true : false);
+			return MultiFD.CompFF(end,z)!=0;
 		}
 
 		/// <summary>  
@@ -441,7 +441,7 @@ namespace MyNamespace
 			}
 			// CompFF is called as (y, x) in all four comparisons, and each sign test depends on
 			// that order.
-			return (MultiFD.CompFF(y, x)<0 ? true : false);
+			return MultiFD.CompFF(y, x)<0;
 		}
 
 		/// <summary>  
@@ -455,7 +455,7 @@ namespace MyNamespace
 				MultiMD.ErrNotScalar();
 				return false;
 			}
-			return (MultiFD.CompFF(y, x)>0 ? true : false);
+			return MultiFD.CompFF(y, x)>0;
 		}
 
 		/// <summary>  
@@ -469,7 +469,7 @@ namespace MyNamespace
 				MultiMD.ErrNotScalar();
 				return false;
 			}
-			return (MultiFD.CompFF(y, x)<=0 ? true : false);
+			return MultiFD.CompFF(y, x)<=0;
 		}
 
 		/// <summary>  
@@ -483,7 +483,7 @@ namespace MyNamespace
 				MultiMD.ErrNotScalar();
 				return false;
 			}
-			return (MultiFD.CompFF(y, x)>=0 ? true : false);
+			return MultiFD.CompFF(y, x)>=0;
 		}
 
 		/// <summary>  
