@@ -1120,8 +1120,8 @@ namespace MyNamespace
 			  textBoxFMC.Text = (Calc.fMC * MultiID.muDMax).ToString();
 		  v = System.Convert.ToDouble(textBoxFMC.Text);
 		  // Converts a digit count into whole units of muDMax digits and rounds up: 1 + floor((v -
-		  // 1) / muDMax). With muDMax = 9, entering 20 gives 1 + floor(19 / 9) = 3 units, and the
-		  // box is rewritten as 27. Entering 1 gives 1 unit and entering 0 gives 0 units.
+		  // 1) / muDMax). With muDMax = 8, entering 20 gives 1 + floor(19 / 8) = 3 units, and the
+		  // box is rewritten as 24. Entering 1 gives 1 unit and entering 0 gives 0 units.
 		  v = 1 + System.Math.Floor((v-1) / MultiID.muDMax);
 		  Calc.fMC = (int)v;
 		  // CheckNMax runs after the new unit count is stored and before the labels are redrawn,
@@ -1177,7 +1177,7 @@ namespace MyNamespace
       double v;
       v = System.Convert.ToDouble(textBoxFTn.Text);
       // Uses the same rounding up to whole muDMax units as buttonFMC_Click. For example, with
-      // muDMax = 9, entering 10 stores 2 units and the box shows 18.
+      // muDMax = 8, entering 10 stores 2 units and the box shows 16.
       v = 1 + System.Math.Floor( (v - 1) / MultiID.muDMax);
       MultiFD.fTn = (int)v;
       XPCalLst.CheckNMax();

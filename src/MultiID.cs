@@ -15,7 +15,7 @@ namespace MyNamespace
     /// </summary>
     public class MultiID
     {
-        // Word size, fixed at run time (Pow10IF in XPCalLst.cs assumes 8 digits a word).
+        // Word size, fixed at run time; baseM and baseML are 10^muDMax.
         public static int muDMax = 8;
         public static int baseM = 100000000;
         public static long baseML = 100000000L;

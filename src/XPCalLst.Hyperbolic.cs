@@ -918,8 +918,8 @@ namespace MyNamespace
         }
         public static void RToRadN(int zI) { ToRadN(Common.nList[zI], zI); }
         /// <summary>
-        /// This converts a digit count into limbs, rounding up. With muDMax = 9, d = 20 gives 1 +
-        /// floor(19 / 9) = 3.
+        /// This converts a digit count into limbs, rounding up. With muDMax = 8, d = 20 gives 1 +
+        /// floor(19 / 8) = 3.
         /// </summary>
         public static void CalSFTn(int zI)
         {

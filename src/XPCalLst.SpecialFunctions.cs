@@ -78,8 +78,8 @@ namespace MyNamespace
 			int iI;
 			Common.InitNAdd(1, "BetaNF-tI", out iI);
 
-			// Alternating sum over odd j of j^(-xp); the sign of xp is flipped at line 73 so PowN
-			// yields the negative power. It is restored at line 107.
+			// Alternating sum over odd j of j^(-xp); the sign of xp is flipped above so PowN
+			// yields the negative power. It is restored after the last term.
 			for (long j = 3; j < n; j += 2)
 			{
 				MultiID.MuInterrupt();
@@ -370,7 +370,7 @@ namespace MyNamespace
 			tmp2 &= -4;
 
 			// Below -4 the series is summed at 1 - x and reflected back through the functional
-			// equation at line 456.
+			// equation at the end.
 			bool s = x < tmp2;
 
 			MultiFD.DoneF(tmp2);
